@@ -12,7 +12,7 @@ public class BallBagRandom
     private int _size;
     private int? _last_picked_value;
 
-    public BallBagRandom(int p_min_inclusive, int p_max_inclusive, int p_size)
+    public BallBagRandom(int p_min_inclusive, int p_max_inclusive, int p_size = 1)
     {
         _bag = new List<int>();
         _options = new int[p_max_inclusive - p_min_inclusive + 1];

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using AndroidPlugin;
-using AndroidPlugin.GameServices.Achievements;
+using static AndroidPlugin.GameServices.Achievements;
 
 public class CloudManager : MonoBehaviour {
 

@@ -58,13 +58,14 @@ public abstract class Level
 	/// </summary>
 	public void DepleteLife()
 	{
+		int lives_before = RemainingLives;
 		RemainingLives = Mathf.Max(0, RemainingLives - 1);
 		SoundManager.Instance.PlayLifeLoss();
 		InGameUIEventHandler.Instance.sign_rotation.PlayRotation(null);
 
 		// Game over happens only on the transition to zero. Pausing is blocked first so the
 		// delayed panel cannot be hidden behind the pause menu.
-		if (RemainingLives == 0)
+		if (RemainingLives == 0 && lives_before > 0)
 		{
 			InGameUIEventHandler.Instance.PauseAllowed = false;
 			EventTimer.CreateTimer(0.25f, 0f, true, false, InGameUIEventHandler.Instance.SpawnGameOverPanel, true, false);
@@ -272,16 +273,18 @@ public class LevelLoad : MonoBehaviour
 		// Level ids are zero-based, so ids 1 and 2 are the second and third levels.
 		if (Memory.Instance.GameMode == Memory.GAME_MODE.NORMAL && Memory.Instance.CurrentLevelId == 1)
 		{
-			Tutorial.Instance.PushEvent(Tutorial.TutorialEvents.TutoLevel2);
+			Tutorial.Instance.PushEvent(Tutorial.TUTORIAL_EVENT.TUTO_LEVEL_2);
 		}
 		else if (Memory.Instance.GameMode == Memory.GAME_MODE.NORMAL && Memory.Instance.CurrentLevelId == 2)
 		{
-			Tutorial.Instance.PushEvent(Tutorial.TutorialEvents.TutoLevel3);
+			Tutorial.Instance.PushEvent(Tutorial.TUTORIAL_EVENT.TUTO_LEVEL_3);
 		}
 	}
 
 	public void Update()
 	{
+		LevelTime += Time.deltaTime;
+
 		// A win needs the level to report finished and both the fixed base and the spline to be
 		// empty. IsEnding makes this body run only once per level.
 		if (!IsEnding && Instance.CurrentLevel.IsFinished() && FixedBase.Instance.FixedElements.Count == 0 && Spline.Instance.SplineElements.Count == 0)
@@ -327,9 +330,6 @@ public class LevelLoad : MonoBehaviour
 
 	public void PushPop()
 	{
-		// LevelTime is raised by one per pop, not by seconds. The value sent to tracking is
-		// therefore a pop count.
-		LevelTime++;
 		Memory.Instance.BubblesDestroyed++;
 
 		if (Memory.Instance.BubblesDestroyed >= 50000)

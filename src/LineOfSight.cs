@@ -87,15 +87,17 @@ public class LineOfSight : CachedMonoBehaviour
     }
 
     /// <summary>
-    /// Returns the whole shared buffer, not just this cast's hits: stale entries from earlier casts
-    /// can remain past the new hit count, and the array is overwritten by the next call.
+    /// Returns the shared buffer with this cast's hits first; the slots past them are cleared, and
+    /// the array is overwritten by the next call.
     /// </summary>
     public RaycastHit2D[] GetElementsInSight(float? p_width = null)
     {
+        int count;
         if (p_width == null || p_width <= 0.0f)
-            Physics2D.RaycastNonAlloc(transform.position, _direction, _hits, _cast_length, LayerHelper.Instance.bullet_hit_mask);
+            count = Physics2D.RaycastNonAlloc(transform.position, _direction, _hits, _cast_length, LayerHelper.Instance.bullet_hit_mask);
         else
-            Physics2D.CircleCastNonAlloc(transform.position, (float)p_width / 2.0f, _direction, _hits, _cast_length, LayerHelper.Instance.bullet_hit_mask);
+            count = Physics2D.CircleCastNonAlloc(transform.position, (float)p_width / 2.0f, _direction, _hits, _cast_length, LayerHelper.Instance.bullet_hit_mask);
+        System.Array.Clear(_hits, count, _hits.Length - count);
         return _hits;
     }
 

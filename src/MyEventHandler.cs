@@ -1,5 +1,5 @@
 using AndroidPlugin;
-using AndroidPlugin.GameServices.Achievements;
+using static AndroidPlugin.GameServices.Achievements;
 using System.Collections.Generic;
 using UnityEngine;
 

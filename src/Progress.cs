@@ -80,6 +80,10 @@ public class Progress
 		PlayerPrefs.SetInt(_key_score, high_score);
 		PluginScript.Instance.saveIntForCloudIOS(_key_score, high_score);
 
+		int bubbles_destroyed = GetIntBest(_key_bubbles);
+		Debug.Log("Saving BubblesDestroyed to " + bubbles_destroyed);
+		PlayerPrefs.SetInt(_key_bubbles, bubbles_destroyed);
+
 		int music_enabled = GetIntBest(_key_music);
 		Debug.Log("Saving Music to " + music_enabled);
 		PlayerPrefs.SetInt(_key_music, music_enabled);

@@ -16,6 +16,7 @@ public class Rotation : CachedMonoBehaviour
     public void Start()
     {
         _timer_current_rotation = EventTimer.CreateTimer(duration, 1.0f, _loop: true);
+        _base_position = transform.position;
     }
 
     public void PlayRotation(int? p_occurrences = null)
@@ -40,8 +41,8 @@ public class Rotation : CachedMonoBehaviour
             // t goes from 0 to 1 and back to 0 over one pass.
             float t = Mathf.PingPong(_timer_current_rotation.Completion * 2, 1);
             // The nested lerps reduce to 2t(1 − t), peaking at half of direction when t is 0.5.
-            // This sets the world position, which starts and ends each pass at the origin.
-            transform.position = direction * Mathf.Lerp(Mathf.Lerp(0, 1, t), Mathf.Lerp(1, 0, t), t);
+            // The offset is added to the base position, where each pass starts and ends.
+            transform.position = _base_position + direction * Mathf.Lerp(Mathf.Lerp(0, 1, t), Mathf.Lerp(1, 0, t), t);
 
             if (particles != null && particles.isPlaying == false)
                 particles.Play();

@@ -175,7 +175,7 @@ public class Score : MonoBehaviour
 
     public void TimeUpChain()
     {
-        if (Memory.Instance.GameMode == GAME_MODE.LIBRARY && Memory.Instance.CurrentLevelId == 0 && TotalScore == 0)
+        if (Memory.Instance.GameMode == Memory.GAME_MODE.NORMAL && Memory.Instance.CurrentLevelId == 0 && TotalScore == 0)
             Tutorial.Instance.PushEvent(Tutorial.TUTORIAL_EVENT.FIRST_CLICK);
         // Combo and destroy achievements are judged once, when the chain window closes. Destroy_3
         // requires more than 30 explosions, not 30.

@@ -21,6 +21,7 @@ public class Tutorial {
 		
 	}
 	
+	public static class TUTORIAL_EVENT { public const int FIRST_CLICK = 0, TUTO_LEVEL_2 = 1, TUTO_LEVEL_3 = 2; } // PushEvent ids
 	/**
 	 *  TUTORIAL FLOW
 	 **/	

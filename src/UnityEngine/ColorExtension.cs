@@ -36,7 +36,7 @@ namespace UnityEngine
                 p_value = 0;
             }
 
-            return FromHsv(p_hue / 255f, p_saturation / 255f, p_value / 255f, 1f);
+            return FromHsv(p_hue / 360f, p_saturation / 255f, p_value / 255f, 1f);
         }
 
         public static Color FromHsv(float p_hue, float p_saturation, float p_value, float p_alpha = 1f)
@@ -45,7 +45,7 @@ namespace UnityEngine
             p_saturation = Mathf.Clamp01(p_saturation);
             p_value = Mathf.Clamp01(p_value);
 
-            p_hue *= 255;
+            p_hue *= 360;
 
             Color result = Color.clear;
 
@@ -177,7 +177,7 @@ namespace UnityEngine
             int saturation = (int)(p_color.Saturation() + p_offset_s * 255);
             int val = (int)(p_color.Value() + p_offset_v * 255);
 
-            return ColorHSV.FromHsv(hue, saturation, val);
+            return ColorHSV.FromHsvInt(hue, saturation, val);
         }
     }
 }

@@ -1,0 +1,25 @@
+/// <summary>
+/// Reports the game's achievement events to the plug-in's game services. Progress is a percentage:
+/// 100 or more unlocks the achievement, less adds that many steps to it.
+/// </summary>
+public class AchievementHandler
+{
+    static AchievementHandler _instance = null;
+    public static AchievementHandler Instance
+    {
+        get
+        {
+            if (_instance == null)
+                _instance = new AchievementHandler();
+            return _instance;
+        }
+    }
+
+    public void PushEvent(string p_id, int p_progress)
+    {
+        if (p_progress >= 100)
+            AndroidPlugin.GameServices.Achievements.unlock(p_id);
+        else if (p_progress > 0)
+            AndroidPlugin.GameServices.Achievements.increment(p_id, p_progress);
+    }
+}

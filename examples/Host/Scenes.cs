@@ -264,7 +264,7 @@ public static class Scenes
 		Add<MyEventHandler>("MyEventHandler");
 		Add<AppOfTheDayU5>("AppOfTheDay");
 
-		GameObject ui = Obj("UI Root");
+		GameObject ui = Obj("UI");
 
 		// Group 00 (one in view at a time): main menu, level select, settings, quit. Group 01: the
 		// main menu's two button sets, which sit inside the main menu panel.
@@ -346,6 +346,12 @@ public static class Scenes
 			Widget(Button("Button_NEWSLETTER", ui, "res_newsletter")),
 		};
 
+		// Out of view until they slide in.
+		foreach (TransitionWidget widget in side)
+			widget.gameObject.SetActive(false);
+		foreach (TransitionWidget widget in right_side)
+			widget.gameObject.SetActive(false);
+
 		DialogBoxDemoControlScript ask4rate = RateDialog(ui);
 
 		MainMenuUIEventHandler menu = ui.AddComponent<MainMenuUIEventHandler>();
@@ -394,7 +400,7 @@ public static class Scenes
 		SpriteChild("Sprite", target, "spr_loading_target");
 		ParticleSystem sub_system = Particles("Particles", target, true);
 
-		GameObject ui = Obj("UI Root");
+		GameObject ui = Obj("UI");
 		UILabel label = Label("Label_Loading", ui, "res_loading");
 		UITweener label_tween = IdleTween(label.gameObject, 0.5f);
 		UITweener target_tween = IdleTween(target, 0.5f);
@@ -459,7 +465,7 @@ public static class Scenes
 		Wall("Wall_Left", -3.6f - 1.5f - 20f, 0f);
 		Wall("Wall_Right", 3.6f + 1.5f + 20f, 0f);
 
-		GameObject ui = Obj("UI Root");
+		GameObject ui = Obj("UI");
 		TransitionWidget ingame = Panel("Panel_00_InGame", ui);
 		Button("Button_PAUSE", ingame.gameObject);
 		UILabel label_score = Label("Label_Score", ingame.gameObject, "0", false);

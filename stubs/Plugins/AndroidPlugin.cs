@@ -13,22 +13,14 @@ namespace AndroidPlugin
 {
 	public static class Core
 	{
-		/// <summary>The country of the environment's locale (LC_ALL, else LANG): "fr_FR.UTF-8" gives "FR"; "US" if none.</summary>
+		/// <summary>The country of the environment's locale (LANG): "fr_FR.UTF-8" gives "FR"; "US" if it names none.</summary>
 		public static string getCountry()
 		{
-			string locale = System.Environment.GetEnvironmentVariable("LC_ALL");
-			if (string.IsNullOrEmpty(locale) || locale == "C" || locale == "POSIX" || locale.StartsWith("C."))
+			string locale = System.Environment.GetEnvironmentVariable("LANG") ?? "";
+			string[] parts = locale.Split('.', '@')[0].Replace('-', '_').Split('_');
+			if (parts.Length > 1 && parts[1].Length > 0)
 			{
-				locale = System.Environment.GetEnvironmentVariable("LANG");
-			}
-			if (!string.IsNullOrEmpty(locale))
-			{
-				string name = locale.Split('.', '@')[0];
-				int underscore = name.IndexOf('_');
-				if (underscore >= 0 && underscore + 1 < name.Length)
-				{
-					return name.Substring(underscore + 1).ToUpperInvariant();
-				}
+				return parts[1].ToUpperInvariant();
 			}
 			return "US";
 		}
@@ -130,19 +122,21 @@ namespace AndroidPlugin
 				}
 			}
 
-			/// <summary>Writes the data into the snapshot opened last and closes it.</summary>
+			/// <summary>
+			/// Writes the data into the snapshot the game opened last (the game commits again after each
+			/// save, so the name is kept after closing). Ignored when signed out or before any open.
+			/// </summary>
 			public static void commitAndClose(long p_played_time, string p_description, byte[] p_image, byte[] p_data)
 			{
-				if (_open_name == null)
+				if (!_signed_in || _open_name == null)
 				{
-					Debug.Log("GameServices: commit snapshot ignored, no snapshot is open");
+					Debug.Log("GameServices: commit snapshot ignored (" + (_signed_in ? "no snapshot opened" : "not signed in") + ")");
 					return;
 				}
 				string path = GetFilePath(_open_name);
 				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
 				File.WriteAllBytes(path, p_data ?? new byte[0]);
 				Debug.Log("GameServices: commit snapshot " + _open_name + " (" + (p_data == null ? 0 : p_data.Length) + " bytes) and close");
-				_open_name = null;
 			}
 		}
 	}
@@ -203,6 +197,7 @@ public static class PluginProps
 	}
 
 	/// <summary>An in-app product the game sells.</summary>
+	[System.Serializable]
 	public class InApp
 	{
 		public string identifier;
@@ -230,7 +225,7 @@ public class PluginScript : MonoBehaviour
 	public static bool TestPurchaseAnswerPaid = false;
 
 	public bool pub = true;
-	public string googlshare = "https://play.google.com/store/apps/details?id=com.renrivan.game.BubbleBlastMarbles";
+	public string googlshare = "https://store.example/app";
 	public string newsletterURl = "https://newsletter.example.com/";
 	public List<PluginProps.InApp> listInApp = new List<PluginProps.InApp>
 	{

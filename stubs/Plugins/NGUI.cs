@@ -8,7 +8,7 @@ public class UILabel : MonoBehaviour
 {
 	public string text = "";
 	public Material material;
-	private Font _font;
+	[SerializeField] private Font _font;
 
 	public Font trueTypeFont
 	{
@@ -26,7 +26,7 @@ public class UISprite : MonoBehaviour
 	public Color color = Color.white;
 	public int width = 100;
 	public int height = 100;
-	private string _sprite_name = "";
+	[SerializeField] private string _sprite_name = "";
 
 	public string spriteName
 	{
@@ -75,7 +75,7 @@ public class UIButtonColor : MonoBehaviour
 
 public class UIButton : UIButtonColor
 {
-	private bool _enabled_button = true;
+	[SerializeField] private bool _enabled_button = true;
 
 	/// <summary>A disabled button ignores presses: its collider is switched off, as NGUI does.</summary>
 	public bool isEnabled
@@ -95,7 +95,7 @@ public class UIButton : UIButtonColor
 
 public class UIToggle : MonoBehaviour
 {
-	private bool _value;
+	[SerializeField] private bool _value;
 
 	public bool value
 	{

@@ -2,6 +2,7 @@
 // a cubic Bézier path through its points and their control handles; it draws nothing.
 using UnityEngine;
 
+[System.Serializable]
 public class RageSplinePoint
 {
 	public Vector3 point;
@@ -21,6 +22,7 @@ public class RageSplinePoint
 }
 
 /// <summary>The curve a RageSpline holds: its points in order (local space, handles relative to their point).</summary>
+[System.Serializable]
 public class RageCurve
 {
 	public RageSplinePoint[] points = new RageSplinePoint[0];

@@ -68,8 +68,21 @@ namespace UnityEngine
         public const int AllLayers = -1;
 
         private static HashSet<long> _overlaps = new HashSet<long>();
+        // The project's layer collision matrix: pairs of layers whose colliders never touch.
+        private static HashSet<int> _ignored_layers = new HashSet<int>();
 
-        internal static void Reset() { _overlaps.Clear(); }
+        internal static void Reset() { _overlaps.Clear(); _ignored_layers.Clear(); }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            int key = System.Math.Min(layer1, layer2) * 32 + System.Math.Max(layer1, layer2);
+            if (ignore) _ignored_layers.Add(key); else _ignored_layers.Remove(key);
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            return _ignored_layers.Contains(System.Math.Min(layer1, layer2) * 32 + System.Math.Max(layer1, layer2));
+        }
 
         // After each fixed step: OnTriggerEnter2D to both objects of every pair that starts overlapping.
         internal static void Step()
@@ -91,6 +104,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < n; j++)
                 {
                     if (live[i].gameObject == live[j].gameObject) continue;
+                    if (GetIgnoreLayerCollision(live[i].gameObject.layer, live[j].gameObject.layer)) continue;
                     float r = radii[i] + radii[j];
                     if ((centers[i] - centers[j]).sqrMagnitude > r * r) continue;
                     int a = live[i]._id, b = live[j]._id;

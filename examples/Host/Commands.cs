@@ -238,6 +238,21 @@ public static class Commands
 		return field == null ? null : field.GetValue(p_object);
 	}
 
+	/// <summary>For a level button's label: " (locked)" or " (N stars)" when it has stars.</summary>
+	private static string PickerState(GameObject p_label)
+	{
+		LevelPickerStatus picker = p_label.transform.parent != null ? p_label.transform.parent.GetComponent<LevelPickerStatus>() : null;
+		if (picker == null)
+			return string.Empty;
+		if (picker.lock_icon != null && picker.lock_icon.activeSelf)
+			return " (locked)";
+		int stars = 0;
+		foreach (GameObject star in picker.stars)
+			if (star.activeSelf)
+				stars++;
+		return stars > 0 ? " (" + stars + " stars)" : string.Empty;
+	}
+
 	/// <summary>Prints the scene, its panels and labels, the game's state and the saved progress.</summary>
 	public static void Show()
 	{
@@ -256,7 +271,7 @@ public static class Commands
 			{
 				// A button's label is named after its button.
 				string name = go.name == "Label" && go.transform.parent != null ? go.transform.parent.name : go.name;
-				labels.Add(name + "=\"" + (label.text ?? string.Empty).Replace("\n", "\\n") + "\"");
+				labels.Add(name + "=\"" + (label.text ?? string.Empty).Replace("\n", "\\n") + "\"" + PickerState(go));
 			}
 		}
 		Print("panels: " + Join(panels));

@@ -1,5 +1,6 @@
-// The start: loads the Menu as Unity would, runs a frame, then carries out one typed command a
-// line from standard input until end of input, `quit` or Application.Quit.
+// The start: loads the Menu as Unity would, runs its first second (the menu slides in), then
+// carries out one typed command a line from standard input until end of input, `quit` or
+// Application.Quit.
 using UnityEngine;
 
 public static class Program
@@ -7,7 +8,7 @@ public static class Program
 	public static int Main(string[] p_args)
 	{
 		Scenes.Start();
-		Engine.Frame();
+		Engine.Run(1f);
 
 		string line;
 		while (!Engine.QuitRequested && (line = System.Console.ReadLine()) != null)

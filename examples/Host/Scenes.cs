@@ -54,6 +54,15 @@ public static class Scenes
 		Engine.RegisterPrefab("FX_Miss", () => BuildEffect("FX_Miss"));
 		Engine.RegisterPrefab("FX_LaserImpact", () => BuildEffect("FX_LaserImpact"));
 		Engine.RegisterPrefab("Levels/TestPlay", BuildTestPlay);
+
+		// The project's layer collision matrix: shots pass through each other and through the
+		// falling pickups; balls, fixed balls and pickups do not touch one another.
+		Physics2D.IgnoreLayerCollision(LayerBullet, LayerBullet);
+		Physics2D.IgnoreLayerCollision(LayerBullet, LayerBonus);
+		int[] still = { LayerBall, LayerFixedBall, LayerBonus };
+		for (int i = 0; i < still.Length; i++)
+			for (int j = i; j < still.Length; j++)
+				Physics2D.IgnoreLayerCollision(still[i], still[j]);
 	}
 
 	/// <summary>A fresh engine with the scenes registered and the Menu loaded (no frame run yet).</summary>
@@ -73,6 +82,16 @@ public static class Scenes
 		Start();
 		Engine.Frame();
 		Memory.Instance.SetLevel(p_level);
+		Engine.LoadScene("Game");
+		Engine.Frame();
+	}
+
+	/// <summary>As StartGame, with a random arcade level (Memory.NextArcadeLevel).</summary>
+	public static void StartArcade()
+	{
+		Start();
+		Engine.Frame();
+		Memory.Instance.NextArcadeLevel();
 		Engine.LoadScene("Game");
 		Engine.Frame();
 	}

@@ -111,6 +111,10 @@ public static class Commands
 				return;
 			handler.ClickGameobject(go);
 		}
+		// The app-of-the-day button's NGUI On Click also calls ClickAotD.Click.
+		ClickAotD aotd = go.GetComponent<ClickAotD>();
+		if (aotd != null)
+			aotd.Click();
 		Engine.Frame();
 	}
 

@@ -1,0 +1,282 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static System.FormattableString;
+using BT = BonusHandler.BONUS_TYPE;
+
+public class ShootingTests : Play
+{
+	static Cannon C => Cannon.Instance;
+	static SplineElement Head => Spline.Instance.SplineElements.Last.Value;
+	static List<SplineElement> Path => Spline.Instance.SplineElements.ToList();
+	static int Popped => Memory.Instance.BubblesDestroyed;
+
+	static T[] Live<T>() where T : Component =>
+		Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<T>()).Where(c => c != null).ToArray();
+
+	static int[] Queue() =>
+		C.bullet_previews_ig.Select(r => TextureLoader.Instance.textures_colors.IndexOf(r.color)).ToArray();
+
+	static bool Active(string p_name) => Engine.Find(p_name) != null;
+
+	/// <summary>The p_count balls at the head of p_path are gone, the others stay.</summary>
+	static void HeadGone(List<SplineElement> p_path, int p_count)
+	{
+		List<SplineElement> now = Path;
+		Assert.Equal(p_path.Count - p_count, p_path.Count(now.Contains));
+		Assert.All(p_path.Skip(p_path.Count - p_count), e => Assert.DoesNotContain(e, now));
+	}
+
+	static void Until(System.Func<bool> p_done)
+	{
+		for (int i = 0; i < 300 && !p_done(); i++)
+			Engine.Frame();
+	}
+
+	void Fire(float p_x) => Type(Invariant($"press {p_x} 0"), "release");
+
+	/// <summary>Fires spare shots past the path until colour p_color is loaded.</summary>
+	void Load(int p_color)
+	{
+		for (int i = 0; i < 12 && Queue()[0] != p_color; i++)
+			Type("press 3.3 0", "release", "wait 0.3");
+		Assert.Equal(p_color, Queue()[0]);
+	}
+
+	/// <summary>Level 0 after p_wait seconds: the balls come down the left side, the head lowest.</summary>
+	void Level0(float p_wait)
+	{
+		Scenes.StartGame(0);
+		Type(Invariant($"wait {p_wait}"));
+	}
+
+	/// <summary>Aiming follows the touch outside the dead zone; release fires the loaded ball, the queue moves up; the cooldown holds.</summary>
+	[Fact]
+	public void AimsAndFiresOnRelease()
+	{
+		Scenes.StartGame(0);
+		Type("press -2 0");
+		Assert.Equal(-2f, C.transform.position.x, 3);
+		int[] before = Queue();
+		Type("press 3 5.8", "release");
+		Assert.Equal(-2f, C.transform.position.x, 3);
+		Bullet bullet = Assert.Single(Live<Bullet>());
+		Assert.Equal(before[0], bullet.GetColor());
+		Assert.Equal(before.Skip(1), Queue().Take(2));
+
+		int[] after = Queue();
+		Type("press 1 0", "release");
+		Assert.Equal(1f, C.transform.position.x, 3);
+		Assert.Single(Live<Bullet>());
+		Assert.Equal(after, Queue());
+		Type("wait 0.2");
+		Assert.Equal(-2f, bullet.transform.position.x, 3);
+		Assert.True(bullet.transform.position.y > -2f);
+	}
+
+	/// <summary>A shot ball joins the chain beside the ball it hits; one making three of a colour explodes the group, which scores and leaves.</summary>
+	[Fact]
+	public void InsertsAndExplodesThree()
+	{
+		Level0(6f);
+		SplineElement head = Head;
+		List<SplineElement> before = Path;
+		Load(1);
+		Fire(head.transform.position.x);
+		Type("wait 1");
+		SplineElement shot = new[] { head.FrontElement, head.BackElement }.Single(e => e != null && !before.Contains(e));
+		Assert.Equal(1, shot.GetColor());
+		Assert.Equal(0, Popped);
+
+		Scenes.StartGame(1);
+		Type("wait 6");
+		List<SplineElement> run = Path.Skip(Path.Count - 3).ToList();
+		Assert.All(run, e => Assert.Equal(2, e.GetColor()));
+		Load(2);
+		Fire(run[1].transform.position.x);
+		Type("wait 3");
+		Assert.All(run, e => Assert.DoesNotContain(e, Path));
+		Assert.True(Popped >= 4);
+		Assert.True(Score.Instance.TotalScore >= 40);
+	}
+
+	/// <summary>A fixed ball explodes under a shot of its colour and stands against another.</summary>
+	[Fact]
+	public void FixedBallsTakeTheirColourOnly()
+	{
+		Scenes.StartGame(3);
+		List<FixedElement> fixedBalls = FixedBase.Instance.FixedElements.ToList();
+		Assert.Equal(new[] { 1, 1 }, fixedBalls.Select(f => f.GetColor()));
+		Load(2);
+		Fire(fixedBalls[0].transform.position.x);
+		Type("wait 1");
+		Assert.Equal(2, FixedBase.Instance.FixedElements.Count);
+		Assert.Contains("sfx_ingame_protectionlaser", Log.ToString());
+		Assert.Empty(Live<Bullet>());
+
+		Load(1);
+		Fire(fixedBalls[1].transform.position.x);
+		Type("wait 1");
+		Assert.Equal(new[] { fixedBalls[0] }, FixedBase.Instance.FixedElements);
+		Assert.Equal(100, Score.Instance.TotalScore);
+	}
+
+	/// <summary>A full gauge drops one pickup; one the cannon misses falls past and is given back, one it catches loads its bonus.</summary>
+	[Fact]
+	public void FullGaugeDropsAPickupTheCannonCatches()
+	{
+		Level0(1f);
+		Score.Instance.PushFlatScore(100, Vector3.zero);
+		Type("wait 0.1");
+		Assert.Empty(Live<BonusPickup>());
+		BonusPickup pickup = Drop();
+		Type(Invariant($"press {(pickup.transform.position.x > 0 ? -3 : 3)} 0"), "wait 5.5");
+		Assert.True(pickup.Disposed);
+		Assert.DoesNotContain("picked up", Log.ToString());
+
+		BT type;
+		do
+		{
+			pickup = Drop();
+			type = pickup.Type;
+			Type(Invariant($"press {pickup.transform.position.x} 0"), "wait 5");
+			Assert.True(pickup.Disposed);
+			Assert.Contains("picked up " + type, Log.ToString());
+		}
+		while (type == BT.TIME_STOP && BonusHandler.Instance.IsTimeSlowed);
+		Assert.False(C.bullet_previews_ig[0].gameObject.activeSelf);
+		Assert.True(C.bonus_previews_ui[0].gameObject.activeSelf);
+	}
+
+	BonusPickup Drop()
+	{
+		Score.Instance.PushFlatScore(1000, Vector3.zero);
+		Type("wait 0.1");
+		BonusPickup pickup = Assert.Single(Live<BonusPickup>());
+		Assert.True(pickup.transform.position.y > 5f);
+		return pickup;
+	}
+
+	/// <summary>The bomb fires three shots; the one that hits clears the ball and two behind it.</summary>
+	[Fact]
+	public void BombFiresThreeAndClearsARange()
+	{
+		Level0(8f);
+		List<SplineElement> path = Path;
+		BonusHandler.Instance.PickUpBonus(BT.BOMB);
+		Fire(Head.transform.position.x);
+		Bullet[] bullets = Live<Bullet>();
+		Assert.Equal(3, bullets.Length);
+		Assert.All(bullets, b => Assert.Equal(BT.BOMB, b.BonusType));
+		Assert.Equal(new[] { -1, 0, 1 }, bullets.Select(b => System.Math.Sign(System.Math.Round(b.Direction.x, 3))).OrderBy(s => s));
+		Type("wait 1.5");
+		Assert.Equal(3, Popped);
+		HeadGone(path, 3);
+	}
+
+	/// <summary>The laser fires its bursts without a bullet; a burst explodes the balls in its sight, and nothing out of it.</summary>
+	[Fact]
+	public void LaserBurstsHitWhatIsInSight()
+	{
+		Level0(8f);
+		BonusHandler.Instance.PickUpBonus(BT.LASER);
+		Fire(0f);
+		Type("wait 0.4", "press 1 0", "release");
+		Assert.Empty(Live<Bullet>());
+		Type("wait 0.8");
+		Assert.Equal(3, Log.ToString().Split("lasershoot_short").Length - 1);
+		Assert.DoesNotContain("laserexplose", Log.ToString());
+		Assert.Equal(0, Popped);
+
+		List<SplineElement> path = Path;
+		BonusHandler.Instance.PickUpBonus(BT.LASER);
+		Fire(Head.transform.position.x);
+		Type("wait 0.1");
+		Assert.All(path, e => Assert.True(e.IsExploding));
+		Assert.Contains("laserexplose", Log.ToString());
+	}
+
+	/// <summary>The colour missile sends one missile per ball of the colour it hits, and they explode them.</summary>
+	[Fact]
+	public void ColourMissileSeeksEveryBallOfTheColour()
+	{
+		Level0(8f);
+		BonusHandler.Instance.PickUpBonus(BT.COLOR);
+		Fire(Head.transform.position.x);
+		List<SplineElement> targets = null;
+		Until(() => { targets = Path.Where(e => e.GetColor() == 0).ToList(); Engine.Frame(); return Live<Heatseek>().Any(); });
+		Assert.True(targets.Count >= 3);
+		Assert.Equal(targets.Count, Live<Heatseek>().Length);
+		Type("wait 2");
+		Assert.Empty(Live<Heatseek>());
+		Assert.All(targets, t => Assert.DoesNotContain(t, Path));
+
+		Scenes.StartGame(3);
+		Type("wait 1.5");
+		BonusHandler.Instance.PickUpBonus(BT.COLOR);
+		Fire(FixedBase.Instance.FixedElements[0].transform.position.x);
+		Until(() => { targets = Path.Where(e => e.GetColor() == 1).ToList(); Engine.Frame(); return Live<Heatseek>().Any(); });
+		Assert.Equal(targets.Count + 2, Live<Heatseek>().Length);
+		Type("wait 2");
+		Assert.Empty(FixedBase.Instance.FixedElements);
+	}
+
+	/// <summary>Time stop slows the path for its duration, then it runs as before.</summary>
+	[Fact]
+	public void TimeStopSlowsThePathForItsDuration()
+	{
+		Level0(4f);
+		float normal = Progress();
+		BonusHandler.Instance.PickUpBonus(BT.TIME_STOP);
+		Assert.True(BonusHandler.Instance.IsTimeSlowed);
+		Assert.Equal(BonusTimeStop.time_stop_factor, BonusHandler.Instance.TimeRatio);
+		Assert.InRange(Progress(), normal / 5f, normal / 3f);
+		Fire(0f);
+		Assert.Single(Live<Bullet>());
+		Type("wait 6.8");
+		Assert.True(BonusHandler.Instance.IsTimeSlowed);
+		Type("wait 0.2");
+		Assert.False(BonusHandler.Instance.IsTimeSlowed);
+		Assert.Equal(1f, BonusHandler.Instance.TimeRatio);
+		Assert.InRange(Progress(), normal * 0.8f, normal * 1.2f);
+	}
+
+	float Progress()
+	{
+		Vector3 start = Head.transform.position;
+		Type("wait 1");
+		return Vector3.Distance(start, Head.transform.position);
+	}
+
+	/// <summary>Level 0's first chain brings tutorials A, a bomb over the cannon, then D; levels 1 and 2 bring B and C.</summary>
+	[Fact]
+	public void FirstLevelsPushTheirTutorials()
+	{
+		Level0(6f);
+		BonusHandler.Instance.PickUpBonus(BT.LASER);
+		Fire(Head.transform.position.x);
+		Until(() => Score.Instance.TotalScore > 0);
+		Assert.False(Active("Panel_01_TutorialA"));
+		Type("wait 0");
+		Assert.True(Active("Panel_01_TutorialA"));
+		Type("wait 4.9");
+		Assert.Empty(Live<BonusPickup>());
+		Type("wait 0.2");
+		BonusPickup pickup = Assert.Single(Live<BonusPickup>());
+		Assert.Equal(BT.BOMB, pickup.Type);
+		Assert.Equal(C.transform.position.x, pickup.transform.position.x, 3);
+		Assert.False(Active("Panel_01_TutorialD"));
+		Type("wait 3");
+		Assert.True(Active("Panel_01_TutorialD"));
+
+		foreach ((int level, string panel) in new[] { (1, "B"), (2, "C") })
+		{
+			Scenes.StartGame(level);
+			Type("wait 3.5");
+			Assert.False(Active("Panel_01_Tutorial" + panel));
+			Type("wait 1");
+			Assert.True(Active("Panel_01_Tutorial" + panel));
+		}
+	}
+}

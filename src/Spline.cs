@@ -17,7 +17,7 @@ public class Spline : MonoBehaviour
 	// Distance kept between the centres of two neighbours (about one ball diameter).
 	public float element_minimum_distance = 0.6f;
 	// Two neighbours closer than this touch: they push each other and echo through each other.
-	public float element_push_distance = 0.7f;
+	public float element_push_distance = 0.8f;
 	// Distance between two successive goal points of an element's walk.
 	public float element_goal_distance = 0.1f;
 

@@ -631,8 +631,8 @@ public static class Scenes
 		Cannon cannon = go.AddComponent<Cannon>();
 		cannon.fire_point = Obj("FirePoint", go, 0f, 1f, 0f);
 		cannon.fire_direction = Vector3.up;
-		cannon.fire_speed = 14f;
-		cannon.fire_cooldown = 0.3f;
+		cannon.fire_speed = 10f;
+		cannon.fire_cooldown = 0.5f;
 		cannon.line_of_sight = Sight("LineOfSight", cannon.fire_point);
 		cannon.side_lines_of_sight = new List<LineOfSight> { Sight("LineOfSight_Left", cannon.fire_point), Sight("LineOfSight_Right", cannon.fire_point) };
 

@@ -301,7 +301,7 @@ public static class Commands
 		{
 			List<string> balls = new List<string>();
 			foreach (SplineElement element in Spline.Instance.SplineElements)
-				balls.Add("c" + element.GetColor() + "@" + element.SplinePosition.ToString("0.000", CultureInfo.InvariantCulture));
+				balls.Add("c" + element.GetColor() + "@" + element.SplinePosition.ToString("0.000", CultureInfo.InvariantCulture) + Pos(element.transform.position));
 			Print("path: " + Spline.Instance.SplineElements.Count + " balls" + (balls.Count > 0 ? ": " + string.Join(" ", balls) : string.Empty));
 		}
 

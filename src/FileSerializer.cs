@@ -55,49 +55,41 @@ public static class FileSerializer
 				continue;
 			}
 
-			field.SetValue(p_target, primitive ? ReadPrimitive(token, field.FieldType) : ReadNested(token, field.FieldType));
+			field.SetValue(p_target, Read(token, field.FieldType, primitive));
 		}
 	}
 
-	private static object ReadPrimitive(JToken p_token, Type p_type)
+	/// <summary>
+	/// A [JsonPrimitive] value (number, bool, string, Vector3 as [x, y, z]) or a [JsonNested] object,
+	/// or a list of either.
+	/// </summary>
+	private static object Read(JToken p_token, Type p_type, bool p_primitive)
 	{
+		if (IsList(p_type))
+		{
+			IList list = (IList)Activator.CreateInstance(p_type);
+			Type item_type = p_type.GetGenericArguments()[0];
+
+			foreach (JToken item in p_token)
+			{
+				list.Add(Read(item, item_type, p_primitive));
+			}
+			return list;
+		}
+
+		if (!p_primitive)
+		{
+			object result = Activator.CreateInstance(p_type);
+			Fill(result, (JObject)p_token);
+			return result;
+		}
+
 		if (p_type == typeof(Vector3))
 		{
 			return new Vector3((float)p_token[0], (float)p_token[1], (float)p_token[2]);
 		}
 
-		if (IsList(p_type))
-		{
-			IList list = (IList)Activator.CreateInstance(p_type);
-			Type item_type = p_type.GetGenericArguments()[0];
-
-			foreach (JToken item in p_token)
-			{
-				list.Add(ReadPrimitive(item, item_type));
-			}
-			return list;
-		}
-
 		return p_token.ToObject(p_type);
-	}
-
-	private static object ReadNested(JToken p_token, Type p_type)
-	{
-		if (IsList(p_type))
-		{
-			IList list = (IList)Activator.CreateInstance(p_type);
-			Type item_type = p_type.GetGenericArguments()[0];
-
-			foreach (JToken item in p_token)
-			{
-				list.Add(ReadNested(item, item_type));
-			}
-			return list;
-		}
-
-		object result = Activator.CreateInstance(p_type);
-		Fill(result, (JObject)p_token);
-		return result;
 	}
 
 	private static bool IsList(Type p_type)

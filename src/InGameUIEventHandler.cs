@@ -285,10 +285,12 @@ public class InGameUIEventHandler : UIEventHandler
 	}
 	
 	/// <summary>
-	/// The end panels stop the game under them; the scene change that follows unpauses it.
+	/// The end panels stop the game under them; the scene change that follows unpauses it. A chain
+	/// still open is scored first, since its timer would not end under the pause.
 	/// </summary>
 	private void EndLevel()
 	{
+		Score.Instance.TimeUpChain();
 		PauseAllowed = false;
 		_paused = false;
 		TimeHelper.Instance.Pause(true);

@@ -285,9 +285,9 @@ public class LevelLoad : MonoBehaviour
 	{
 		LevelTime += Time.deltaTime;
 
-		// A win needs the level to report finished and both the fixed base and the spline to be
-		// empty. IsEnding makes this body run only once per level.
-		if (!IsEnding && Instance.CurrentLevel.IsFinished() && FixedBase.Instance.FixedElements.Count == 0 && Spline.Instance.SplineElements.Count == 0)
+		// A win needs lives left, the level to report finished and both the fixed base and the
+		// spline to be empty. IsEnding makes this body run only once per level.
+		if (!IsEnding && Instance.CurrentLevel.RemainingLives > 0 && Instance.CurrentLevel.IsFinished() && FixedBase.Instance.FixedElements.Count == 0 && Spline.Instance.SplineElements.Count == 0)
 		{
 			IsEnding = true;
 			InGameUIEventHandler.Instance.PauseAllowed = false;

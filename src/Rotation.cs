@@ -28,6 +28,8 @@ public class Rotation : CachedMonoBehaviour
     {
         if (_timer_current_rotation.HasEnded)
         {
+            // Between passes and once they are over, the sign is back at its base.
+            transform.position = _base_position;
             if (_current_occurrences > 0)
             {
                 _current_occurrences--;

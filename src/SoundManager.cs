@@ -111,7 +111,8 @@ public class SoundManager : MonoBehaviour
 
     /// <summary>
     /// Rebuilds one timer per cooldownChannelsDuration entry. The channel number passed to
-    /// PlaySound is the index into this list.
+    /// PlaySound is the index into this list. The interface's sounds use them, so they cool down
+    /// while the game is paused too.
     /// </summary>
     public void Init()
     {
@@ -123,7 +124,7 @@ public class SoundManager : MonoBehaviour
 		}
 		for(int i = 0; i < cooldownChannelsDuration.Count; i++)
 		{
-			cooldownChannelsTimers.Add(EventTimer.CreateTimer(cooldownChannelsDuration[i]));
+			cooldownChannelsTimers.Add(EventTimer.CreateTimer(cooldownChannelsDuration[i], _ignore_time_scale: true));
 		}
     }
 

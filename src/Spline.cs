@@ -129,24 +129,27 @@ public class Spline : MonoBehaviour
 			}
 		}
 
-		// Copied, since an element that reaches the end leaves the list. The head moves first, so
-		// the elements behind it can follow in the same step.
+		// Copied, since an element that reaches the end leaves the list. Elements moving forwards
+		// go head-first and those moving backwards back-first, so each moves after the neighbour
+		// it walks towards and the chain keeps its spacing either way.
 		SplineElement[] elements = new SplineElement[_spline_elements.Count];
 		_spline_elements.CopyTo(elements, 0);
 
-		for (int i = elements.Length - 1; i >= 0; i--)
+		for (int i = 0; i < elements.Length * 2; i++)
 		{
-			if (elements[i].Node.List != _spline_elements)
+			bool forwards = i < elements.Length;
+			SplineElement element = forwards ? elements[elements.Length - 1 - i] : elements[i - elements.Length];
+			if (element.Node.List != _spline_elements || (element.Power > 0) != forwards)
 			{
 				continue;
 			}
 
-			elements[i].Move();
+			element.Move();
 
-			if (elements[i].HasReachedEnd)
+			if (element.HasReachedEnd)
 			{
 				Debug.Log("Spline: an element reached the end");
-				elements[i].Dispose();
+				element.Dispose();
 				level.DepleteLife();
 
 				if (level.RemainingLives == 0)

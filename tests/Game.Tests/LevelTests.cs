@@ -94,6 +94,24 @@ public class LevelTests : Play
 		Assert.False(LevelLoad.Instance.IsEnding);
 	}
 
+	/// <summary>The last balls leaving with the last life bring game over only: no win, nothing unlocked.</summary>
+	[Fact]
+	public void LastLifeLostOnLastBallIsNoWin()
+	{
+		Scenes.StartGame(0);
+		for (int i = 0; !L.IsFinished() && i < 6000; i++)
+			Engine.Frame();
+		foreach (SplineElement e in S.ToArray())
+		{
+			e.Dispose();
+			L.DepleteLife();
+		}
+		Engine.Run(2f);
+		Assert.True(Shown("Panel_00_GameOver"));
+		Assert.False(Shown("Panel_00_GoodJob"));
+		Assert.True(Memory.Instance.IsLocked(1));
+	}
+
 	/// <summary>Waves spent, path and base empty: the level is won, stars by lives saved, next level unlocked.</summary>
 	[Fact]
 	public void EmptiedLevelIsWon()

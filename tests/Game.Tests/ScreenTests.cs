@@ -174,21 +174,23 @@ public class ScreenTests : Play
 		Assert.Equal("Game", Scene);
 	}
 
-	/// <summary>Job 7: in game, pause (its music toggle) and resume (button and Escape), restart, and the two ways home.</summary>
+	/// <summary>Job 7: in game, pause (its music toggle, every click sounding) and resume (button and Escape), restart, and the two ways home.</summary>
 	[Fact]
 	public void PauseResumeRestartAndHome()
 	{
 		Game();
+		int mark = Log.Length;
 		Type("click Button_PAUSE", "wait 0.5");
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(On("Panel_00_Pause"));
 		Assert.False(On("Panel_00_InGame"));
-		Type("toggle Toggle_Music");
+		Type("toggle Toggle_Music", "wait 0.2");
 		Assert.False(Music);
 		Assert.Equal(0, PlayerPrefs.GetInt("Music"));
-		Type("toggle Toggle_Music");
+		Type("toggle Toggle_Music", "wait 0.2");
 		Assert.True(Music);
 		Type("click Button_RESUME", "wait 0.5");
+		Assert.Equal(3, Since(ref mark).Split("Play sfx_menu_click").Length - 1);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(On("Panel_00_InGame"));
 		Assert.False(On("Panel_00_Pause"));
@@ -243,10 +245,16 @@ public class ScreenTests : Play
 	public void GameOverAndGoodJobWithStars()
 	{
 		Game();
-		Type("wait 50");
+		Type("wait 3");
+		Spline.Instance.SplineElements.Last.Value.ExplodeAndSetUnstableAround(1);
+		Type("wait 0.3");
+		for (int i = 0; i < 3; i++)
+			LevelLoad.Instance.CurrentLevel.DepleteLife();
+		Type("wait 1");
 		Assert.True(On("Panel_00_GameOver"));
 		Assert.False(On("Panel_00_InGame"));
-		Assert.Equal("0", Text("Label_GameOverScore"));
+		Assert.NotEqual("0", Text("Label_GameOverScore"));
+		Assert.Equal(Score.Instance.TotalScore.ToString("N0"), Text("Label_GameOverScore"));
 		Assert.Equal(0f, Time.timeScale);
 		Type("key escape", "wait 0.5");
 		Assert.False(On("Panel_00_Pause"));

@@ -101,6 +101,20 @@ public class ShootingTests : Play
 		Assert.True(Score.Instance.TotalScore >= 40);
 	}
 
+	/// <summary>A chain pulled back after a pop keeps its spacing, so the two pairs that meet pop as a run of four.</summary>
+	[Fact]
+	public void PulledBackRunOfFourPopsAsFour()
+	{
+		Level0(26f);
+		List<SplineElement> path = Path;
+		Assert.Equal(new[] { 2, 2, 0, 0, 2, 2 }, path.Skip(7).Take(6).Select(e => e.GetColor()));
+		SplineElement shot = Spline.Instance.SpawnElement("Ball", path[10].Node, true);
+		shot.SetColor(0);
+		Assert.True(shot.CheckCombo());
+		Type("wait 3");
+		Assert.All(new[] { path[7], path[8], path[11], path[12] }, e => Assert.DoesNotContain(e, Path));
+	}
+
 	/// <summary>A fixed ball explodes under a shot of its colour and stands against another.</summary>
 	[Fact]
 	public void FixedBallsTakeTheirColourOnly()

@@ -95,7 +95,7 @@ public class SlipTests : Play
 		Assert.Equal(1, Count(log, "Panel_00_GameOver: play forward"));
 	}
 
-	/// <summary>The lives sign shakes about its own place, not the origin.</summary>
+	/// <summary>The lives sign shakes about its own place, not the origin, and comes to rest there.</summary>
 	[Fact]
 	public void SignShakesAboutItsPlace()
 	{
@@ -112,5 +112,6 @@ public class SlipTests : Play
 			moved = Mathf.Max(moved, away);
 		}
 		Assert.True(moved > 0.05f);
+		Assert.Equal(home, sign.position);
 	}
 }

@@ -27,6 +27,16 @@ public class BonusPickup : PoolGameObject
 		_sprite_renderer = GetComponentInChildren<SpriteRenderer>();
 	}
 
+	/// <summary>
+	/// Back at the prefab's scale before its Blink records it, since a pickup given back mid-pulse
+	/// keeps the scale it had.
+	/// </summary>
+	public override void Initialize()
+	{
+		transform.localScale = Vector3.one;
+		base.Initialize();
+	}
+
 	public void Update()
 	{
 		transform.position += Vector3.down * fall_speed * Time.deltaTime;

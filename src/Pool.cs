@@ -19,7 +19,8 @@ public class Pool : MonoBehaviour
     }
 
     /// <summary>
-    /// The instance is active and initialized when returned; callers place it afterwards.
+    /// The instance is active when returned, and every component of it with an Initialize has run
+    /// it; callers place it afterwards.
     /// </summary>
     public PoolGameObject GetInstance(string p_name)
     {
@@ -64,7 +65,7 @@ public class Pool : MonoBehaviour
         }
 
         instance.gameObject.SetActive(true);
-        instance.Initialize();
+        instance.SendMessage("Initialize");
         return instance;
     }
 

@@ -289,6 +289,8 @@ public static class Scenes
 		// main menu's two button sets, which sit inside the main menu panel.
 		TransitionWidget main_menu = Panel("Panel_00_MainMenu", ui);
 		Label("Label_Title", main_menu.gameObject, "app_name");
+		// The ad banner's area: 320 dp wide whatever the display density.
+		Add<UIStretch>("Banner", main_menu.gameObject).gameObject.AddComponent<SquareSize>();
 		TransitionWidget general_buttons = Panel("Panel_01_GeneralButtons", main_menu.gameObject);
 		Button("Button_PLAY", general_buttons.gameObject, "res_play");
 		Button("Button_SETTINGS", general_buttons.gameObject, "res_settings");
@@ -312,6 +314,10 @@ public static class Scenes
 		picker.selected_feedback = Obj("Selected", model);
 		model.SetActive(false);
 		GameObject feedback = Obj("SelectFeedback", level_select.gameObject);
+		// A second camera shows the level pages' area, between its two markers.
+		UIViewport pages_view = Add<Camera>("Camera_LevelPages").gameObject.AddComponent<UIViewport>();
+		pages_view.topLeft = Obj("Pages_TopLeft", level_select.gameObject, -3f, 3f).transform;
+		pages_view.bottomRight = Obj("Pages_BottomRight", level_select.gameObject, 3f, -3f).transform;
 		Button("Button_PREVIOUS_CHAPTER", level_select.gameObject);
 		Button("Button_NEXT_CHAPTER", level_select.gameObject);
 		Button("Button_LEVEL_START", level_select.gameObject, "res_start");
@@ -417,7 +423,10 @@ public static class Scenes
 
 		GameObject target = Obj("Target");
 		SpriteChild("Sprite", target, "spr_loading_target");
-		ParticleSystem sub_system = Particles("Particles", target, true);
+		ParticleSystem sub_system = Particles("Particles", target);
+		ParticleDelay delay = sub_system.gameObject.AddComponent<ParticleDelay>();
+		delay.Delay = 0.25f;
+		delay.IgnoreTimeScale = true;
 
 		GameObject ui = Obj("UI");
 		UILabel label = Label("Label_Loading", ui, "res_loading");
@@ -770,19 +779,33 @@ public static class Scenes
 	{
 		GameObject go = Obj("BonusPickup");
 		go.layer = LayerBonus;
-		SpriteChild("Sprite", go, "spr_pickup");
+		go.AddComponent<SpriteRenderer>().sprite = Blank("spr_pickup");
 		KinematicBody(go);
 		Trigger(go, 0.4f);
 		go.AddComponent<BonusPickup>().fall_speed = 2.5f;
+		Blink blink = go.AddComponent<Blink>();
+		blink.blink_duration = 0.4f;
+		blink.color_from = Color.white;
+		blink.color_to = new Color(1f, 1f, 1f, 0.6f);
+		blink.scale_from = 0.9f;
+		blink.scale_to = 1.1f;
 		return go;
 	}
 
 	static GameObject BuildHeatseek()
 	{
 		GameObject go = Obj("Heatseek");
+		go.AddComponent<SpriteRenderer>().sprite = Blank("spr_missile_glow");
 		SpriteChild("Sprite", go, "spr_missile");
 		Particles("Trail", go, true);
 		go.AddComponent<Heatseek>().speed = 12f;
+		ColorBlink glow = go.AddComponent<ColorBlink>();
+		glow.blink_curve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.15f, 1f), new Keyframe(0.3f, 0f));
+		glow.total_duration = 0.3f;
+		glow.color_from = new Color(1f, 1f, 1f, 0.25f);
+		glow.color_to = Color.white;
+		glow.scale_from = 1f;
+		glow.scale_to = 1f;
 		return go;
 	}
 

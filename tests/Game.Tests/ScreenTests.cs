@@ -48,6 +48,7 @@ public class ScreenTests : Play
 	{
 		Launch();
 		Assert.Contains("Play loop_music_2", Log.ToString());
+		Assert.Equal(320f * 2f / 720f, Engine.Find("Banner").GetComponent<UIStretch>().relativeSize.x, 3);
 		Assert.True(SoundManager.Instance.IsSoundPlaying("loop_music_2"));
 		Assert.Equal("Marble Shooter", Text("Label_Title"));
 		Assert.Equal("Play", Text("Button_PLAY"));
@@ -132,6 +133,9 @@ public class ScreenTests : Play
 		Type("click Button_PLAY", "wait 0.5", "click Button_PLAY_NORMAL", "wait 0.5");
 		ChapterPage page = MainMenuUIEventHandler.Instance.chapter_page;
 		Assert.True(On("Panel_00_LevelSelect"));
+		Camera pages_camera = Engine.Find("Camera_LevelPages").GetComponent<Camera>();
+		Assert.Equal(6f / 7.2f, pages_camera.rect.width, 3);
+		Assert.Equal(6f / 12.8f, pages_camera.orthographicSize, 3);
 		Assert.Equal(1, page.CurrentChapterId);
 		Assert.Equal("Chapter 2", Text("Label_Chapter"));
 		Assert.True(Picker(16).selected_feedback.activeSelf);
@@ -162,6 +166,7 @@ public class ScreenTests : Play
 		Launch();
 		Type("click Button_PLAY", "wait 4.2");
 		Assert.Equal("Loading", Scene);
+		Assert.True(Engine.Find("Particles").GetComponent<ParticleSystem>().isPlaying);
 		string tip = Text("Label_Tip");
 		Assert.DoesNotContain("res_", tip);
 		Assert.Contains(tip, Enumerable.Range(1, 9).Select(p_i => BaseTextManager.GetText("res_tip_0" + p_i)));

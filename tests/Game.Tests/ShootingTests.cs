@@ -136,7 +136,7 @@ public class ShootingTests : Play
 		Assert.Equal(100, Score.Instance.TotalScore);
 	}
 
-	/// <summary>A full gauge drops one pickup; one the cannon misses falls past and is given back, one it catches loads its bonus.</summary>
+	/// <summary>A full gauge drops one pickup, blinking about its own scale; one the cannon misses falls past and is given back, one it catches loads its bonus.</summary>
 	[Fact]
 	public void FullGaugeDropsAPickupTheCannonCatches()
 	{
@@ -169,6 +169,9 @@ public class ShootingTests : Play
 		Type("wait 0.1");
 		BonusPickup pickup = Assert.Single(Live<BonusPickup>());
 		Assert.True(pickup.transform.position.y > 5f);
+		float[] scales = Enumerable.Range(0, 15).Select(i => { Engine.Frame(); return pickup.transform.localScale.x; }).ToArray();
+		Assert.All(scales, s => Assert.InRange(s, 0.9f, 1.1f));
+		Assert.True(scales.Max() - scales.Min() > 0.05f);
 		return pickup;
 	}
 
@@ -222,7 +225,9 @@ public class ShootingTests : Play
 		Until(() => { targets = Path.Where(e => e.GetColor() == 0).ToList(); Engine.Frame(); return Live<Heatseek>().Any(); });
 		Assert.True(targets.Count >= 3);
 		Assert.Equal(targets.Count, Live<Heatseek>().Length);
-		Type("wait 2");
+		Type("wait 0.1");
+		Assert.All(Live<Heatseek>(), h => Assert.Equal(Vector3.one, h.transform.localScale));
+		Type("wait 1.9");
 		Assert.Empty(Live<Heatseek>());
 		Assert.All(targets, t => Assert.DoesNotContain(t, Path));
 

@@ -1,6 +1,6 @@
 /// <summary>
 /// Reports the game's achievement events to the plug-in's game services. Progress is a percentage:
-/// 100 or more unlocks the achievement, less adds that many steps to it.
+/// 100 or more unlocks the achievement.
 /// </summary>
 public class AchievementHandler
 {
@@ -19,7 +19,5 @@ public class AchievementHandler
     {
         if (p_progress >= 100)
             AndroidPlugin.GameServices.Achievements.unlock(p_id);
-        else if (p_progress > 0)
-            AndroidPlugin.GameServices.Achievements.increment(p_id, p_progress);
     }
 }

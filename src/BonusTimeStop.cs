@@ -17,16 +17,4 @@ public class BonusTimeStop : Bonus
 	public BonusTimeStop() : base(_duration, BonusHandler.BONUS_TYPE.TIME_STOP, true)
 	{
 	}
-
-	public override void StartEffect()
-	{
-		base.StartEffect();
-		Debug.Log("BonusTimeStop: time slowed by " + time_stop_factor + " for " + _duration + " s");
-	}
-
-	protected override void EndEffect()
-	{
-		base.EndEffect();
-		Debug.Log("BonusTimeStop: ended");
-	}
 }

@@ -4,8 +4,7 @@ using UnityEngine;
 /// The rate dialog. OpenDialogBox shows it and pauses the game; each answer closes it, records the
 /// answer in Memory and calls the callback. Once the player has answered "yes" or "never", the
 /// callback is called at once and the dialog no longer shows.
-/// Answers come from the dialog's buttons (OnYes, OnNever, OnLater) or from the native plug-in's
-/// Mmusia_onAsk4RateClick* callbacks through Instance.
+/// Answers come from the dialog's buttons (OnYes, OnNever, OnLater).
 /// </summary>
 public class DialogBoxDemoControlScript : MonoBehaviour
 {
@@ -15,16 +14,8 @@ public class DialogBoxDemoControlScript : MonoBehaviour
 	
 	private AnswerHandler				_callback			= null;
 	
-	static DialogBoxDemoControlScript	_instance			= null;
-	
-	public static DialogBoxDemoControlScript Instance
-	{
-		get { return _instance; }
-	}
-	
 	public void Awake()
 	{
-		_instance = this;
 		dialog_box.SetActive(false);
 	}
 	

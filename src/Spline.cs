@@ -208,7 +208,7 @@ public class Spline : MonoBehaviour
 	/// </summary>
 	public float GetPushStrength(SplineElement p_element_1, SplineElement p_element_2)
 	{
-		return Vector2.Distance(p_element_1.rigidbody2D.position, p_element_2.rigidbody2D.position) <= element_push_distance ? 1f : 0f;
+		return IsWithinEchoDistance(p_element_1, p_element_2) ? 1f : 0f;
 	}
 
 	/// <summary>

@@ -32,35 +32,16 @@ public class TextureLoader : MonoBehaviour
 
     public void Awake()
     {
-        _instance = this;
-        FillDefaults();
+        Init();
     }
 
     /// <summary>
-    /// Called by the level before it is played. Empty colour tables get six plain colours, the
-    /// tints default to the colours, and every colour is in play until the level says otherwise.
+    /// Called by the level before it is played, so the level's objects read this one's tables (the
+    /// scene sets them).
     /// </summary>
     public void Init()
     {
         _instance = this;
-        FillDefaults();
-    }
-
-    void FillDefaults()
-    {
-        if (colors == null || colors.Count == 0)
-            colors = new List<Color> { Color.red, Color.green, Color.blue, Color.yellow, Color.magenta, Color.cyan };
-
-        if (textures_colors == null || textures_colors.Count < colors.Count)
-            textures_colors = new List<Color>(colors);
-
-        if (eye_blink == null || eye_blink.Length < 3)
-            eye_blink = new Sprite[3];
-
-        if (eye_blink_animal == null || eye_blink_animal.Length < 3)
-            eye_blink_animal = new Sprite[3];
-
-        nb_colors = colors.Count;
     }
 
     public int GetRandomColor()

@@ -79,11 +79,6 @@ namespace AndroidPlugin
 			{
 				Debug.Log("GameServices: unlock achievement " + p_id);
 			}
-
-			public static void increment(string p_id, int p_steps)
-			{
-				Debug.Log("GameServices: increment achievement " + p_id + " by " + p_steps);
-			}
 		}
 
 		public static class Leaderboards
@@ -229,7 +224,7 @@ public class PluginScript : MonoBehaviour
 	public string newsletterURl = "https://newsletter.example.com/";
 	public List<PluginProps.InApp> listInApp = new List<PluginProps.InApp>
 	{
-		new PluginProps.InApp("com.renrivan.game.BubbleBlastMarbles.RemoveAds", PluginProps.InAppType.NonConsumable),
+		new PluginProps.InApp("removeads", PluginProps.InAppType.NonConsumable),
 	};
 
 	public event System.Action onLateUpdate;

@@ -162,9 +162,6 @@ public class CoreTests : Play
 		Scenes.Start();
 		int mark = Log.Length;
 		AchievementHandler.Instance.PushEvent("Combo_1", 100);
-		AchievementHandler.Instance.PushEvent("Destruction_1", 40);
-		string log = Since(ref mark);
-		Assert.Contains("GameServices: unlock achievement Combo_1", log);
-		Assert.Contains("GameServices: increment achievement Destruction_1 by 40", log);
+		Assert.Contains("GameServices: unlock achievement Combo_1", Since(ref mark));
 	}
 }

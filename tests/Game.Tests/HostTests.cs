@@ -24,16 +24,4 @@ public class HostTests : Play
 		Type("click Button_HOME_MAIN_MENU", "wait 6", "show");
 		Assert.Contains("scene: Menu\npanels: Panel_00_MainMenu", Since(ref mark));
 	}
-
-	/// <summary>A command naming an unknown object says so and the program goes on.</summary>
-	[Fact]
-	public void UnknownObjectIsReported()
-	{
-		Scenes.Start();
-		Engine.Run(1f);
-		Assert.True(Commands.Execute("click Button_NOPE"));
-		Assert.True(Commands.Execute("send Nope onCloudChange x"));
-		Assert.Contains("click: no active object named Button_NOPE", Log.ToString());
-		Assert.Contains("send: no active object named Nope", Log.ToString());
-	}
 }

@@ -10,6 +10,7 @@ public class LevelTests : Play
 	static Level L => LevelLoad.Instance.CurrentLevel;
 	static LinkedList<SplineElement> S => Spline.Instance.SplineElements;
 	static bool Shown(string p_name) => Engine.Find(p_name) != null;
+	static LevelPickerStatus Picker(int p_level) => Engine.Find("Button_Level_Pick#" + p_level.ToString("D3")).GetComponent<LevelPickerStatus>();
 	static Vector3 V(JToken p_t) => new Vector3((float)p_t[0], (float)p_t[1], (float)p_t[2]);
 
 	static void Clear()
@@ -72,7 +73,7 @@ public class LevelTests : Play
 		Assert.True(S.Count > 16);
 	}
 
-	/// <summary>A ball at the end costs a life; the last life brings the game-over panel.</summary>
+	/// <summary>A ball at the end costs a life; the last life brings the game-over panel with the score, and Escape no longer pauses.</summary>
 	[Fact]
 	public void BallAtEndCostsLifeThenGameOver()
 	{
@@ -90,17 +91,25 @@ public class LevelTests : Play
 		Engine.Run(30f);
 		Assert.Equal(0, L.RemainingLives);
 		Assert.True(Shown("Panel_00_GameOver"));
+		Assert.False(Shown("Panel_00_InGame"));
+		Assert.Equal(Score.Instance.TotalScore.ToString("N0"), InGameUIEventHandler.Instance.label_gameover_score.text);
 		Assert.False(Shown("Panel_00_GoodJob"));
 		Assert.False(LevelLoad.Instance.IsEnding);
+		Assert.Equal(0f, Time.timeScale);
+		Commands.Execute("key escape");
+		Engine.Run(0.5f);
+		Assert.False(Shown("Panel_00_Pause"));
 	}
 
-	/// <summary>The last balls leaving with the last life bring game over only: no win, nothing unlocked.</summary>
+	/// <summary>The last balls leaving with the last life bring game over only, its panel counting the chain still open: no win, nothing unlocked.</summary>
 	[Fact]
 	public void LastLifeLostOnLastBallIsNoWin()
 	{
 		Scenes.StartGame(0);
 		for (int i = 0; !L.IsFinished() && i < 6000; i++)
 			Engine.Frame();
+		S.Last.Value.ExplodeAndSetUnstableAround(1);
+		Engine.Run(0.3f);
 		foreach (SplineElement e in S.ToArray())
 		{
 			e.Dispose();
@@ -108,11 +117,13 @@ public class LevelTests : Play
 		}
 		Engine.Run(2f);
 		Assert.True(Shown("Panel_00_GameOver"));
+		Assert.True(Score.Instance.TotalScore > 0);
+		Assert.Equal(Score.Instance.TotalScore.ToString("N0"), InGameUIEventHandler.Instance.label_gameover_score.text);
 		Assert.False(Shown("Panel_00_GoodJob"));
 		Assert.True(Memory.Instance.IsLocked(1));
 	}
 
-	/// <summary>Waves spent, path and base empty: the level is won, stars by lives saved, next level unlocked.</summary>
+	/// <summary>Waves spent, path and base empty: the level is won, the good-job panel shows a star per objective met, saved and shown on the level pages, next level unlocked.</summary>
 	[Fact]
 	public void EmptiedLevelIsWon()
 	{
@@ -130,9 +141,17 @@ public class LevelTests : Play
 		Assert.Empty(S);
 		Engine.Run(2f);
 		Assert.True(Shown("Panel_00_GoodJob"));
+		Assert.Equal(new[] { true, true, false }, InGameUIEventHandler.Instance.goodjob_stars.Select(p_star => p_star.activeSelf));
+		Assert.Equal(Score.Instance.TotalScore.ToString("N0"), InGameUIEventHandler.Instance.label_goodjob_score.text);
 		Assert.Equal(2, Memory.Instance.GetStars(0));
 		Assert.StartsWith("20", PlayerPrefs.GetString("Stars"));
 		Assert.False(Memory.Instance.IsLocked(1));
+		Commands.Execute("click Button_HOME_LEVEL_SELECT");
+		Engine.Run(0.5f);
+		Assert.Equal(new[] { true, true, false }, Picker(0).stars.Select(p_star => p_star.activeSelf));
+		Assert.False(Picker(1).lock_icon.activeSelf);
+		Assert.True(Picker(1).selected_feedback.activeSelf);
+		Assert.True(Picker(2).lock_icon.activeSelf);
 	}
 
 	/// <summary>An arcade level loads, never ends, and grows harder over time.</summary>

@@ -75,7 +75,7 @@ public class PluginTests : Play
 		MainMenuUIEventHandler.Instance.ClickGameobject(Engine.Find("Button_REMOVE_ADS", true));
 		InAppManager.Instance.checkL();
 		Type("click Button_SETTINGS");
-		Assert.Contains("buy com.renrivan.game.BubbleBlastMarbles.RemoveAds (Remove ads): not paid", Log.ToString());
+		Assert.Contains("buy removeads (Remove ads): not paid", Log.ToString());
 		Assert.True(PluginScript.Instance.pub);
 		Assert.Contains("PubsManager: show ad 0", Log.ToString());
 	}

@@ -219,7 +219,7 @@ public class ScreenTests : Play
 		Assert.Equal(1f, Time.timeScale);
 	}
 
-	/// <summary>Job 8: level 1 brings tutorial A after the first pop and D later, levels 2 and 3 bring B and C; NEXT_TUT closes them.</summary>
+	/// <summary>Job 8: level 1 brings tutorial A after the first pop, a bomb over the cannon and D later, levels 2 and 3 bring B and C; NEXT_TUT closes them.</summary>
 	[Fact]
 	public void TutorialPanels()
 	{
@@ -232,6 +232,7 @@ public class ScreenTests : Play
 		Assert.False(On("Panel_01_TutorialA"));
 		Type("wait 8");
 		Assert.True(On("Panel_01_TutorialD"));
+		Assert.Contains("picked up BOMB", Log.ToString());
 
 		for (int level = 1; level <= 2; level++)
 		{
@@ -243,40 +244,6 @@ public class ScreenTests : Play
 			Type("click Button_NEXT_TUT", "wait 0.5");
 			Assert.False(On(panel));
 		}
-	}
-
-	/// <summary>Job 9: losing every life brings game over (and no pause); a win brings good job with a star per objective met, saved and shown on the level pages.</summary>
-	[Fact]
-	public void GameOverAndGoodJobWithStars()
-	{
-		Game();
-		Type("wait 3");
-		Spline.Instance.SplineElements.Last.Value.ExplodeAndSetUnstableAround(1);
-		Type("wait 0.3");
-		for (int i = 0; i < 3; i++)
-			LevelLoad.Instance.CurrentLevel.DepleteLife();
-		Type("wait 1");
-		Assert.True(On("Panel_00_GameOver"));
-		Assert.False(On("Panel_00_InGame"));
-		Assert.NotEqual("0", Text("Label_GameOverScore"));
-		Assert.Equal(Score.Instance.TotalScore.ToString("N0"), Text("Label_GameOverScore"));
-		Assert.Equal(0f, Time.timeScale);
-		Type("key escape", "wait 0.5");
-		Assert.False(On("Panel_00_Pause"));
-
-		Type("click Button_RESTART", "wait 45.5");
-		Assert.Equal(2, LevelLoad.Instance.CurrentLevel.RemainingLives);
-		Win();
-		Assert.True(On("Panel_00_GoodJob"));
-		Assert.Equal(new[] { true, true, false }, InGameUIEventHandler.Instance.goodjob_stars.Select(p_star => p_star.activeSelf));
-		Assert.Equal(Score.Instance.TotalScore.ToString("N0"), Text("Label_GoodJobScore"));
-		Assert.Equal('2', PlayerPrefs.GetString("Stars")[0]);
-		Assert.Equal(1, PlayerPrefs.GetInt("LastLevel"));
-		Type("click Button_HOME_LEVEL_SELECT", "wait 0.5");
-		Assert.Equal(new[] { true, true, false }, Picker(0).stars.Select(p_star => p_star.activeSelf));
-		Assert.False(Picker(1).lock_icon.activeSelf);
-		Assert.True(Picker(1).selected_feedback.activeSelf);
-		Assert.True(Picker(2).lock_icon.activeSelf);
 	}
 
 	/// <summary>Job 10: the fifth won level asks for a rating, then shows and saves the result (Next level plays on); the tenth launch asks in the menu; once answered it no longer asks.</summary>

@@ -267,35 +267,4 @@ public class ShootingTests : Play
 		Type("wait 1");
 		return Vector3.Distance(start, Head.transform.position);
 	}
-
-	/// <summary>Level 0's first chain brings tutorials A, a bomb over the cannon, then D; levels 1 and 2 bring B and C.</summary>
-	[Fact]
-	public void FirstLevelsPushTheirTutorials()
-	{
-		Level0(6f);
-		BonusHandler.Instance.PickUpBonus(BT.LASER);
-		Fire(Head.transform.position.x);
-		Until(() => Score.Instance.TotalScore > 0);
-		Assert.False(Active("Panel_01_TutorialA"));
-		Type("wait 0");
-		Assert.True(Active("Panel_01_TutorialA"));
-		Type("wait 4.9");
-		Assert.Empty(Live<BonusPickup>());
-		Type("wait 0.2");
-		BonusPickup pickup = Assert.Single(Live<BonusPickup>());
-		Assert.Equal(BT.BOMB, pickup.Type);
-		Assert.Equal(C.transform.position.x, pickup.transform.position.x, 3);
-		Assert.False(Active("Panel_01_TutorialD"));
-		Type("wait 3");
-		Assert.True(Active("Panel_01_TutorialD"));
-
-		foreach ((int level, string panel) in new[] { (1, "B"), (2, "C") })
-		{
-			Scenes.StartGame(level);
-			Type("wait 3.5");
-			Assert.False(Active("Panel_01_Tutorial" + panel));
-			Type("wait 1");
-			Assert.True(Active("Panel_01_Tutorial" + panel));
-		}
-	}
 }

@@ -67,7 +67,6 @@ namespace AndroidPlugin
 		{
 			public class Achievement
 			{
-				public string id;
 			}
 
 			public static void show()
@@ -140,7 +139,6 @@ namespace AndroidPlugin
 	{
 		public class ProductDetails
 		{
-			public string productId;
 		}
 
 		public class PurchaseDetails
@@ -188,7 +186,6 @@ public static class PluginProps
 	public enum InAppType
 	{
 		NonConsumable,
-		Consumable,
 	}
 
 	/// <summary>An in-app product the game sells.</summary>

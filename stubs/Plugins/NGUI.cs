@@ -58,11 +58,6 @@ public class UIButtonColor : MonoBehaviour
 
 	private State _state = State.Normal;
 
-	public State state
-	{
-		get { return _state; }
-	}
-
 	public void SetState(State p_state, bool p_instant)
 	{
 		if (_state != p_state)
@@ -153,16 +148,6 @@ public class UITweener : MonoBehaviour
 
 	private float _factor = 0f;
 	private bool _forward = true;
-
-	public float tweenFactor
-	{
-		get { return _factor; }
-	}
-
-	public bool isPlayingForward
-	{
-		get { return _forward; }
-	}
 
 	public void PlayForward()
 	{

@@ -30,7 +30,6 @@ public class RageCurve
 
 public interface IRageTriangulator
 {
-	int[] Triangulate(Vector2[] verts);
 }
 
 public class RageSpline : MonoBehaviour

@@ -256,11 +256,9 @@ namespace UnityEngine
             if (type == typeof(Transform)) return go.transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && go.GetComponent(t) == null)
-                        AddComponent(go, t);
-                }
+                Type t = req.m_Type0;
+                if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && go.GetComponent(t) == null)
+                    AddComponent(go, t);
             }
             Component c = Create(type);
             AttachComponent(go, c);
@@ -480,12 +478,6 @@ namespace UnityEngine
             _invokes.Add(new InvokeEntry { owner = mb, method = method, due = Time._time + time, repeat = repeat });
         }
 
-        internal static void CancelInvokes(MonoBehaviour mb, string method)
-        {
-            foreach (InvokeEntry e in _invokes)
-                if (e.owner == (object)mb && (method == null || e.method == method)) e.cancelled = true;
-        }
-
         private static void RunInvokes()
         {
             double now = Time._time + 1e-9;
@@ -545,7 +537,6 @@ namespace UnityEngine
                 if (!moved) { co._stack.Pop(); continue; }
                 object current = top.Current;
                 if (current is IEnumerator nested) { co._stack.Push(nested); continue; }
-                if (current is WaitForSeconds w) co._due = Time._time + w._seconds;
                 co._wait = current;
                 return;
             }
@@ -554,7 +545,6 @@ namespace UnityEngine
         private static bool Ready(Coroutine co)
         {
             object w = co._wait;
-            if (w is WaitForSeconds) return Time._time + 1e-9 >= co._due;
             if (w is Coroutine other) return other._done;
             if (w is AsyncOperation op) return op.isDone;
             return co._frame < Time.frameCount;

@@ -6,8 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum Space { World = 0, Self = 1 }
+    public enum SendMessageOptions { RequireReceiver = 0 }
 
     public class Object
     {
@@ -33,7 +32,6 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static void Destroy(Object obj) { Engine.DestroyLater(obj, 0f); }
-        public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -41,32 +39,7 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject._dont_destroy = true;
         }
 
-        public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null); }
-
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (GameObject go in Engine.Objects)
-            {
-                if (!go.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(go)) return go;
-                Component c = go.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (GameObject go in Engine.Objects)
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (Component c in go._components) if (c is T t) found.Add(t);
-            }
-            return found.ToArray();
-        }
 
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
     }
@@ -94,7 +67,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return _transform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _active_self; } }
         public bool activeInHierarchy
         {
@@ -126,12 +98,6 @@ namespace UnityEngine
         {
             foreach (Component c in _components) if (c is T t) return t;
             return default(T);
-        }
-        public T[] GetComponents<T>()
-        {
-            List<T> l = new List<T>();
-            foreach (Component c in _components) if (c is T t) l.Add(t);
-            return l.ToArray();
         }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -171,7 +137,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -223,21 +188,14 @@ namespace UnityEngine
             get { return _game_object == null ? _name : _game_object.name; }
             set { if (_game_object == null) _name = value; else _game_object.name = value; }
         }
-        public string tag { get { return _game_object.tag; } set { _game_object.tag = value; } }
-        public bool CompareTag(string t) { return _game_object.tag == t; }
 
-        public Component GetComponent(Type type) { return _game_object.GetComponent(type); }
         public T GetComponent<T>() { return _game_object.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return _game_object.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return _game_object.GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return _game_object.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return _game_object.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _game_object.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _game_object.GetComponentInParent<T>(); }
 
         public void SendMessage(string methodName) { _game_object.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { _game_object.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { _game_object.SendMessage(methodName, value, options); }
 
         // Whether callbacks treat the component as switched on (Behaviour.enabled); others always are.
         internal virtual bool IsSwitchedOn { get { return true; } }
@@ -267,12 +225,8 @@ namespace UnityEngine
         [NonSerialized] internal bool _started;
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, 0f); }
-        public void CancelInvoke() { Engine.CancelInvokes(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-
     }
 
     public class Transform : Component, IEnumerable
@@ -286,9 +240,7 @@ namespace UnityEngine
         internal Transform() { }
 
         public Vector3 localPosition { get { return _local_position; } set { _local_position = value; } }
-        public Quaternion localRotation { get { return _local_rotation; } set { _local_rotation = value; } }
         public Vector3 localScale { get { return _local_scale; } set { _local_scale = value; } }
-        public Vector3 localEulerAngles { get { return _local_rotation.eulerAngles; } set { _local_rotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -304,16 +256,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = FromToRotation(Vector3.right, value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = FromToRotation(Vector3.up, value); } }
-
-        private static Quaternion FromToRotation(Vector3 from, Vector3 to)
-        {
-            Vector3 axis = Vector3.Cross(from, to);
-            float angle = Vector3.Angle(from, to);
-            if (axis.sqrMagnitude < 1e-10f) axis = Math.Abs(from.x) < 0.9f ? Vector3.Cross(from, Vector3.right) : Vector3.Cross(from, Vector3.up);
-            return Quaternion.AngleAxis(angle, axis);
-        }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -327,20 +269,8 @@ namespace UnityEngine
             return new Vector3(Div(q.x, _local_scale.x), Div(q.y, _local_scale.y), Div(q.z, _local_scale.z));
         }
         private static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) _local_rotation = _local_rotation * q;
-            else rotation = q * rotation;
-        }
+        public void Rotate(Vector3 eulers) { _local_rotation = _local_rotation * Quaternion.Euler(eulers); }
 
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
         public void SetParent(Transform p) { SetParent(p, true); }

@@ -55,12 +55,8 @@ namespace UnityEngine
 
     public struct RaycastHit2D
     {
-        public Vector2 point;
-        public float distance, fraction;
+        public float distance;
         public Collider2D collider;
-
-
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics2D
@@ -152,15 +148,7 @@ namespace UnityEngine
                     t = -b - (float)Math.Sqrt(disc);
                 }
                 if (t > distance) continue;
-                Vector2 centroid = origin + d * t;
-                Vector2 normal = (centroid - center).normalized;
-                hits.Add(new RaycastHit2D
-                {
-                    collider = c,
-                    point = t == 0f && castRadius == 0f ? origin : center + normal * R,
-                    distance = t,
-                    fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : t / distance
-                });
+                hits.Add(new RaycastHit2D { collider = c, distance = t });
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
             return hits;
@@ -175,15 +163,11 @@ namespace UnityEngine
             return count;
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, Mathf.Infinity, AllLayers); }
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, AllLayers); }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             return First(Cast(origin, 0f, direction, distance, layerMask));
         }
 
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction) { return CircleCast(origin, radius, direction, Mathf.Infinity, AllLayers); }
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance) { return CircleCast(origin, radius, direction, distance, AllLayers); }
         public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask)
         {
             return First(Cast(origin, radius, direction, distance, layerMask));
@@ -198,6 +182,5 @@ namespace UnityEngine
         {
             return Fill(Cast(origin, radius, direction, distance, layerMask), results);
         }
-
     }
 }

@@ -11,9 +11,6 @@ namespace UnityEngine
         [SerializeField] private Material _shared_material;
         [NonSerialized] private Material _material;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-
-        public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
         // Each renderer gets its own copy of the shared material on first use, as in Unity.
         public Material material
@@ -58,31 +55,25 @@ namespace UnityEngine
         public float startWidth = 1f, endWidth = 1f;
 
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public void SetVertexCount(int count) { Array.Resize(ref _positions, count); }
         public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
-        public Vector3 GetPosition(int index) { return _positions[index]; }
     }
 
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleCenter = 4 }
 
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
         public TextAnchor anchor;
         public float characterSize = 1f;
     }
 
     public class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
     public class Material : Object
     {
         [NonSerialized] private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
-        [NonSerialized] private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         public Shader shader;
 
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
@@ -91,14 +82,9 @@ namespace UnityEngine
             shader = source.shader;
             name = source.name;
             foreach (var kv in source._colors) _colors[kv.Key] = kv.Value;
-            foreach (var kv in source._floats) _floats[kv.Key] = kv.Value;
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetColor(string property, Color value) { _colors[property] = value; }
-        public Color GetColor(string property) { Color c; return _colors.TryGetValue(property, out c) ? c : Color.white; }
-        public void SetFloat(string property, float value) { _floats[property] = value; }
-        public float GetFloat(string property) { float f; return _floats.TryGetValue(property, out f) ? f : 0f; }
     }
 
     public class Font : Object
@@ -109,7 +95,7 @@ namespace UnityEngine
         public Font(string name) { this.name = name; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
@@ -120,41 +106,21 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         private Color[] _pixels;
-        public TextureFormat format { get; private set; }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             this.width = width;
             this.height = height;
-            this.format = format;
             _pixels = new Color[width * height];
         }
 
         public void SetPixels(Color[] colors) { Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length)); }
         public Color[] GetPixels() { return (Color[])_pixels.Clone(); }
-        public Color GetPixel(int x, int y)
-        {
-            x = Mathf.Clamp(x, 0, width - 1);
-            y = Mathf.Clamp(y, 0, height - 1);
-            return _pixels.Length == 0 ? Color.clear : _pixels[y * width + x];
-        }
         public void Apply() { }
 
-        // Not a real JPEG: a 4-byte tag, the size, then RGB bytes.
-        public byte[] EncodeToJPG()
-        {
-            List<byte> bytes = new List<byte> { 0xFF, 0xD8, 0xFF, 0xE0 };
-            bytes.AddRange(BitConverter.GetBytes(width));
-            bytes.AddRange(BitConverter.GetBytes(height));
-            foreach (Color c in _pixels)
-            {
-                bytes.Add((byte)(Mathf.Clamp01(c.r) * 255));
-                bytes.Add((byte)(Mathf.Clamp01(c.g) * 255));
-                bytes.Add((byte)(Mathf.Clamp01(c.b) * 255));
-            }
-            return bytes.ToArray();
-        }
+        // The stand-in renderer draws nothing, so there is no image to encode.
+        public byte[] EncodeToJPG() { return new byte[0]; }
     }
 
     public class Sprite : Object
@@ -174,7 +140,6 @@ namespace UnityEngine
             }
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
             return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit <= 0 ? 100f : pixelsPerUnit };
@@ -210,7 +175,6 @@ namespace UnityEngine
             _playing = false;
             if (withChildren) foreach (ParticleSystem child in Children()) child.Stop(false);
         }
-        public void Clear() { }
         public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
         public void Simulate(float t, bool withChildren, bool restart)
         {
@@ -229,7 +193,6 @@ namespace UnityEngine
             else if (!on) _playing = false;
         }
     }
-
 
     public class Camera : Behaviour
     {

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Time, Input, Screen, Application, Resources,
-// PlayerPrefs, Debug, audio, the Android Java bridge, attributes, ScriptableObject and yield
-// instructions.
+// PlayerPrefs, Debug, audio, the Android Java bridge, attributes, ScriptableObject and coroutines.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,7 +19,6 @@ namespace UnityEngine
 
         public static float deltaTime { get { return _in_fixed ? fixedDeltaTime : _delta_time; } }
         public static float unscaledDeltaTime { get { return _unscaled_delta_time; } }
-        public static float time { get { return (float)(_in_fixed ? _fixed_time : _time); } }
         public static float realtimeSinceStartup { get { return (float)_unscaled_time; } }
         public static float timeSinceLevelLoad { get { return (float)_time_since_level_load; } }
         public static int frameCount { get; private set; }
@@ -46,14 +44,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319,
-        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
-    }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -103,14 +94,10 @@ namespace UnityEngine
         public static int height { get { return 1280; } }
     }
 
-
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
-        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-        Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-        ChineseTraditional, Unknown
+        Chinese, Dutch, English, French, German, Indonesian, Italian, Japanese, Korean, Norwegian, Polish,
+        Portuguese, Russian, Spanish, Swedish, Thai, Turkish, Vietnamese, ChineseSimplified, ChineseTraditional
     }
 
     public static class Application
@@ -121,7 +108,6 @@ namespace UnityEngine
 
         public static int loadedLevel { get { return _loaded_level; } }
         public static string loadedLevelName { get { return _loaded_level_name; } }
-        public static bool isEditor { get { return false; } }
 
         public static void LoadLevel(string name) { Engine.RequestLoad(name, -1, null); }
         public static void LoadLevel(int index) { Engine.RequestLoad(null, index, null); }
@@ -129,11 +115,6 @@ namespace UnityEngine
         {
             AsyncOperation op = new AsyncOperation();
             return Engine.RequestLoad(name, -1, op) ? op : null;
-        }
-        public static AsyncOperation LoadLevelAsync(int index)
-        {
-            AsyncOperation op = new AsyncOperation();
-            return Engine.RequestLoad(null, index, op) ? op : null;
         }
 
         public static void Quit()
@@ -206,39 +187,27 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float _seconds;
-        public WaitForSeconds(float seconds) { _seconds = seconds; }
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour _owner;
         internal readonly Stack<System.Collections.IEnumerator> _stack = new Stack<System.Collections.IEnumerator>();
         internal object _wait;
-        internal double _due;
         internal int _frame;
         internal bool _done;
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal string _scene;
         internal bool _done;
 
         public bool allowSceneActivation { get; set; } = true;
         public bool isDone { get { return _done; } }
-        public float progress { get { return _done ? 1f : 0.9f; } }
-        public int priority { get; set; }
     }
 
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get { return Encoding.UTF8.GetBytes(text ?? ""); } }
         public override string ToString() { return text; }
     }
 
@@ -329,12 +298,10 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { object v; return Values.TryGetValue(key, out v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { object v; return Values.TryGetValue(key, out v) && v is float f ? f : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { object v; return Values.TryGetValue(key, out v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
         public static void DeleteAll()
         {
             Values.Clear();
@@ -345,13 +312,9 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Output(message == null ? "Null" : message.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Engine.Output("[warning] " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Engine.Output("[error] " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Engine.Output("[error] " + exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
     }
 
     public class AudioClip : Object
@@ -378,13 +341,12 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public float volume = 1f;
         public float pitch = 1f;
         public float panStereo;
         [NonSerialized] private bool _playing, _paused;
-        [NonSerialized] private double _started_at, _paused_at;
+        [NonSerialized] private double _started_at;
 
         // Audio runs on real time; a clip that does not loop ends after its length.
         public bool isPlaying
@@ -409,13 +371,6 @@ namespace UnityEngine
         {
             if (!_playing || _paused) return;
             _paused = true;
-            _paused_at = Time._unscaled_time;
-        }
-        public void UnPause()
-        {
-            if (!_paused) return;
-            _paused = false;
-            _started_at += Time._unscaled_time - _paused_at;
         }
 
         internal override void OnSwitched(bool on)
@@ -425,15 +380,11 @@ namespace UnityEngine
         }
     }
 
-    // The device behind the Android Java bridge: every object answers display-metric fields with
-    // fixed values (a 720 x 1280 screen at density 2) and calls return another such object.
+    // The device behind the Android Java bridge: every object answers the display density with a
+    // fixed value (2) and calls return another such object.
     public class AndroidJavaObject : IDisposable
     {
-        private static readonly Dictionary<string, object> _device = new Dictionary<string, object>
-        {
-            { "density", 2f }, { "scaledDensity", 2f }, { "densityDpi", 320 }, { "xdpi", 320f }, { "ydpi", 320f },
-            { "widthPixels", 720 }, { "heightPixels", 1280 }
-        };
+        private static readonly Dictionary<string, object> _device = new Dictionary<string, object> { { "density", 2f } };
 
         private readonly string _class_name;
 
@@ -468,13 +419,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -484,28 +430,8 @@ namespace UnityEngine
     public sealed class AddComponentMenu : Attribute
     {
         public AddComponentMenu(string menuName) { }
-        public AddComponentMenu(string menuName, int order) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MultilineAttribute : Attribute
-    {
-        public MultilineAttribute() { }
-        public MultilineAttribute(int lines) { }
-    }
 }

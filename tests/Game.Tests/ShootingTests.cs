@@ -18,8 +18,6 @@ public class ShootingTests : Play
 	static int[] Queue() =>
 		C.bullet_previews_ig.Select(r => TextureLoader.Instance.textures_colors.IndexOf(r.color)).ToArray();
 
-	static bool Active(string p_name) => Engine.Find(p_name) != null;
-
 	/// <summary>The p_count balls at the head of p_path are gone, the others stay.</summary>
 	static void HeadGone(List<SplineElement> p_path, int p_count)
 	{

@@ -360,17 +360,11 @@ namespace UnityEngine
         [SerializeField] private Keyframe[] _keys;
 
         public AnimationCurve() { _keys = new Keyframe[0]; }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
+        public AnimationCurve(params Keyframe[] keys)
         {
-            get { return (Keyframe[])_keys.Clone(); }
-            set
-            {
-                List<Keyframe> k = new List<Keyframe>(value ?? new Keyframe[0]);
-                k.Sort((p, q) => p.time.CompareTo(q.time));
-                _keys = k.ToArray();
-            }
+            List<Keyframe> k = new List<Keyframe>(keys ?? new Keyframe[0]);
+            k.Sort((p, q) => p.time.CompareTo(q.time));
+            _keys = k.ToArray();
         }
 
         public float Evaluate(float t)

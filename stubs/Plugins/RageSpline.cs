@@ -30,6 +30,7 @@ public class RageCurve
 
 public interface IRageTriangulator
 {
+	int[] Triangulate(Vector2[] verts);
 }
 
 public class RageSpline : MonoBehaviour

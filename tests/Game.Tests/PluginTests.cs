@@ -94,7 +94,8 @@ public class PluginTests : Play
 	public void TriangulatesLShape()
 	{
 		Vector2[] v = { new Vector2(0, 0), new Vector2(2, 0), new Vector2(2, 1), new Vector2(1, 1), new Vector2(1, 2), new Vector2(0, 2) };
-		int[] t = ScriptableObject.CreateInstance<FarseerTriangulator>().Triangulate(v);
+		IRageTriangulator triangulator = ScriptableObject.CreateInstance<FarseerTriangulator>();
+		int[] t = triangulator.Triangulate(v);
 		Assert.Equal(12, t.Length);
 		Assert.Equal(6, t.Distinct().Count(i => i >= 0 && i < 6));
 		float area = 0f;

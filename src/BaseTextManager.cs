@@ -273,6 +273,12 @@ public class BaseTextManager : MonoBehaviour {
 			}
 		}
 		
+		// The last pair, when no blank line follows it.
+		if ((key != null) && (value != null) && !textTable.Contains(key))
+		{
+			textTable.Add(key, value);
+		}
+		
 		reader.Close();
 	}
 	

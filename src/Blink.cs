@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-[RequireComponent(typeof(Material))]
+[RequireComponent(typeof(Renderer))]
 public class Blink : CachedMonoBehaviour
 {
     public float blink_duration;

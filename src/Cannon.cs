@@ -125,7 +125,7 @@ public class Cannon : CachedMonoBehaviour
 
             element = null;
             RaycastHit2D[] hits = line_of_sight.GetElementsInSight(BonusLaser.width);
-            for (int i = 0; i < hits.Length; ++i)
+            for (int i = 0; i < hits.Length && _laser_hit_available; ++i)
             {
                 if (hits[i].collider != null)
                 {

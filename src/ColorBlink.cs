@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-[RequireComponent(typeof(Material))]
+[RequireComponent(typeof(Renderer))]
 public class ColorBlink : CachedMonoBehaviour
 {
     public AnimationCurve blink_curve;

@@ -66,7 +66,6 @@ public class IOSLocalNotifManager : MonoBehaviour {
 		}
 		
 		DontDestroyOnLoad(this);
-		Destroy(this.gameObject);
 	}
 
 	void OnApplicationPause(bool pauseStatus)

@@ -347,8 +347,8 @@ public class MainMenuUIEventHandler : UIEventHandler
 			{
 				if (!Memory.Instance.IsLocked(p_id))
 				{
-					// p_id is the button index within the grid, so reducing it modulo
-					// NB_LEVELS_PER_CHAPTER leaves an in-chapter index.
+					// p_id is the level's id (the button's "#NNN", set by LevelPickerStatus), so
+					// reducing it modulo NB_LEVELS_PER_CHAPTER leaves an in-chapter index.
 					SelectedLevel = p_id % Memory.NB_LEVELS_PER_CHAPTER;
 					// The feedback tween restarts only when it is idle, so repeated taps do not
 					// interrupt a running animation.

@@ -232,7 +232,7 @@ public class Memory : MonoBehaviour
 
 	public void SetStarsAndSavePrefs(int p_level, int p_stars, bool p_force = false)
 	{
-		if(p_stars > GetStars(p_level))
+		if(p_force || p_stars > GetStars(p_level))
 		{
 			Stars = Stars.Remove(p_level, 1);
 			Stars = Stars.Insert(p_level, (p_force ? p_stars : p_stars).ToString());

@@ -198,11 +198,10 @@ public class PlayerPreferenceArrayDateTimePackaged : PlayerPreferenceArrayPacked
   private DateTime get(int index) {
     if(cached == null) cached = ReadFile();
     if(cached.ContainsKey(index)) return cached[index];
-    // The fallback reads the whole setting's key.i1 and key.i2, not a per-index key, so every
-    // missing index gets the same date.
+    // The fallback reads the index's own key.i1 and key.i2, as the unpacked settings store them.
     return (new SerDateTime {
-      i1 = GetInt(crypt, key + ".i1", defaultValue.i1),
-      i2 = GetInt(crypt, key + ".i2", defaultValue.i2)
+      i1 = GetInt(crypt, key_(index) + ".i1", defaultValue.i1),
+      i2 = GetInt(crypt, key_(index) + ".i2", defaultValue.i2)
     }).d;
   }
 

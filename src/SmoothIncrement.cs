@@ -43,7 +43,7 @@ public class SmoothIncrement
     {
         if (_current_step != 0)
         {
-            CurrentValue = Mathf.Min(Target, CurrentValue + _current_step);
+            CurrentValue = _current_step > 0 ? Mathf.Min(Target, CurrentValue + _current_step) : Mathf.Max(Target, CurrentValue + _current_step);
 
             // Zeroing the step makes later ticks do nothing until Target is set again.
             if (CurrentValue == Target)

@@ -195,9 +195,10 @@ public class SoundManager : MonoBehaviour
         if (snd == null) { Debug.LogWarning("MAUVAIS NOM DE FICHIER SON : " + soundName); return; }
         if (snd.loop && !Memory.Instance.MusicEnabled || !snd.loop && !Memory.Instance.SfxEnabled) { return; }
 
-        // The object's first AudioSource is reused only if it already holds this clip. Otherwise
-        // another AudioSource is added to obj.
+        // The object's first AudioSource is reused if it already holds this clip, or holds none
+        // (it is given this one). Otherwise another AudioSource is added to obj.
         AudioSource source = obj.GetComponent<AudioSource>();
+        if (source != null && source.clip == null) source.clip = snd.clip;
         if (source == null || !source.clip.name.Equals(soundName))
         {
             AudioSource newSource = obj.AddComponent<AudioSource>();
@@ -246,7 +247,8 @@ public class SoundManager : MonoBehaviour
         Sound snd = getSound(soundName);
         if (snd == null) { Debug.LogWarning("MAUVAIS NOM DE FICHIER SON : " + soundName); return; }
 
-        AudioSource audioSrc = getAudioSource(soundName);
+        // The fade runs on the source that playSound takes next.
+        AudioSource audioSrc = snd.loop ? audioSourcesLoop[effectLoop] : audioSourcesOneShot[effectOneShot];
         if (audioSrc == null) { Debug.LogWarning("MAUVAIS NOM DE FICHIER SON : " + soundName); return; }
 
         if (snd.loop && !Memory.Instance.MusicEnabled || !snd.loop && !Memory.Instance.SfxEnabled) { return; }
@@ -374,8 +376,7 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// On resume, every idle one-shot source is played, but only the first loop source is
-    /// restarted.
+    /// On resume, the sources that the pause held go on where they were.
     /// </summary>
     public void pause(bool pause)
     {
@@ -384,7 +385,7 @@ public class SoundManager : MonoBehaviour
             if (audioSourcesOneShot[i] != null)
             {
                 if (pause) { audioSourcesOneShot[i].Pause(); }
-                else if (!audioSourcesOneShot[i].isPlaying) { audioSourcesOneShot[i].Play(); }
+                else { audioSourcesOneShot[i].UnPause(); }
 
             }
         }
@@ -394,7 +395,7 @@ public class SoundManager : MonoBehaviour
             if (audioSourcesLoop[i] != null)
             {
                 if (pause) { audioSourcesLoop[i].Pause(); }
-                if (!pause && i == 0) audioSourcesLoop[i].Play();
+                else { audioSourcesLoop[i].UnPause(); }
             }
         }
     }

@@ -189,9 +189,8 @@ public abstract class UIEventHandler : MonoBehaviour
 					// group 1.
 					if (int.TryParse(tw.name.Replace(_panel_base_name, string.Empty).Substring(0, _id_digits), out group_id))
 					{
-						// A single Add assumes ids arrive without gaps; an id two or more above
-						// Count makes the indexing below throw.
-						if (group_id >= _panel_groups.Count)
+						// Groups are added up to the id, so ids may come in any order or with gaps.
+						while (group_id >= _panel_groups.Count)
 						{
 							_panel_groups.Add(new List<TransitionWidget>());
 						}

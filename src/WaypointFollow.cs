@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Moves scenery rightward along x, bobs it vertically and wraps it back after the last waypoint.
+/// Moves scenery rightward along x, bobs it vertically and wraps it back after the last waypoint
+/// (with PingPong, walks the waypoints back instead).
 /// </summary>
 public class WaypointFollow : CachedMonoBehaviour
 {
@@ -73,8 +74,9 @@ public class WaypointFollow : CachedMonoBehaviour
     {
         if (Waypoints.Count > 0)
         {
-            // A waypoint counts as reached once x passes it; y and z are not compared.
-            if (transform.position.x >= Waypoints[_current].x)
+            // A waypoint counts as reached once x passes it in the direction of travel; y and z are
+            // not compared.
+            if (Speed < 0 ? transform.position.x <= Waypoints[_current].x : transform.position.x >= Waypoints[_current].x)
             {
                 NextWaypoint();
             }
@@ -89,7 +91,10 @@ public class WaypointFollow : CachedMonoBehaviour
         }
         else if (PingPong)
         {
-            _current--;
+            // Back the other way: the waypoints are walked in reverse at the opposite speed.
+            Waypoints.Reverse();
+            Speed = -Speed;
+            _current = Mathf.Min(1, Waypoints.Count - 1);
         }
         else
         {

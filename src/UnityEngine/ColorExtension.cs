@@ -116,13 +116,13 @@ namespace UnityEngine
     public static class ColorExtension
     {
         /// <summary>
-        /// Returns hue in whole degrees from whichever channel is largest; black returns 0.
+        /// Returns hue in whole degrees from whichever channel is largest; greys and black return 0.
         /// </summary>
         public static int Hue(this Color p_color)
         {
             float min = Mathf.Min(p_color.r, p_color.g, p_color.b);
             float max = Mathf.Max(p_color.r, p_color.g, p_color.b);
-            if (max == 0)
+            if (max == min)
             {
                 return 0;
             }

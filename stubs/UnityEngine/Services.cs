@@ -372,6 +372,7 @@ namespace UnityEngine
             if (!_playing || _paused) return;
             _paused = true;
         }
+        public void UnPause() { _paused = false; }
 
         internal override void OnSwitched(bool on)
         {

@@ -27,9 +27,9 @@ public class CoreTests : Play
 		return mode;
 	}
 
-	static PlayerPreferenceDateTime Date()
+	static PlayerPreferenceDateTime Date(string p_key = "d")
 	{
-		PlayerPreferenceDateTime date = Pref<PlayerPreferenceDateTime>("d");
+		PlayerPreferenceDateTime date = Pref<PlayerPreferenceDateTime>(p_key);
 		date.defaultValue = new SerDateTime();
 		return date;
 	}
@@ -68,7 +68,7 @@ public class CoreTests : Play
 		Assert.Equal(1, _calls);
 	}
 
-	/// <summary>A looping handler (SmoothIncrement's tick) is called every period.</summary>
+	/// <summary>A looping handler (SmoothIncrement's tick) is called every period, counting up or down.</summary>
 	[Fact]
 	public void LoopingHandlerIsCalledEveryPeriod()
 	{
@@ -79,6 +79,11 @@ public class CoreTests : Play
 		Assert.Equal(5f, counter.CurrentValue);
 		Engine.Run(1f);
 		Assert.Equal(10f, counter.CurrentValue);
+		counter.Target = 0f;
+		Engine.Run(0.25f);
+		Assert.InRange(counter.CurrentValue, 7f, 8f);
+		Engine.Run(1f);
+		Assert.Equal(0f, counter.CurrentValue);
 	}
 
 	/// <summary>A disposed ball comes back from the pool the same, active and initialised.</summary>
@@ -125,7 +130,7 @@ public class CoreTests : Play
 		Assert.Equal("y", Pref<PlayerPreferenceArrayString>("as")[0]);
 	}
 
-	/// <summary>Packed arrays write their file on the next LateUpdate and a new launch reads it back.</summary>
+	/// <summary>Packed arrays write their file on the next LateUpdate and a new launch reads it back; a date not in the file is its own unpacked entry.</summary>
 	[Fact]
 	public void PackedArraysWriteOnLateUpdateAndReadBack()
 	{
@@ -153,6 +158,10 @@ public class CoreTests : Play
 		Assert.True(Pref<PlayerPreferenceArray2DBoolPackaged>("q2")[1, 2]);
 		Assert.True(Pref<PlayerPreferenceArray3DBoolPackaged>("p3")[1, 2, 3]);
 		Assert.False(Pref<PlayerPreferenceArray3DBoolPackaged>("p3")[3, 2, 1]);
+		Date("pd[2]").val = When.AddDays(1);
+		PlayerPreferenceArrayDateTimePackaged dates = Pref<PlayerPreferenceArrayDateTimePackaged>("pd");
+		dates.defaultValue = new SerDateTime();
+		Assert.Equal(When.AddDays(1), dates[2]);
 	}
 
 	/// <summary>An achievement event reaches the plug-in's game services.</summary>

@@ -190,7 +190,7 @@ public class ShootingTests : Play
 		HeadGone(path, 3);
 	}
 
-	/// <summary>The laser fires its bursts without a bullet; a burst explodes the balls in its sight, and nothing out of it.</summary>
+	/// <summary>The laser fires its bursts without a bullet; a burst explodes the first ball in its sight only, and nothing out of it.</summary>
 	[Fact]
 	public void LaserBurstsHitWhatIsInSight()
 	{
@@ -208,7 +208,8 @@ public class ShootingTests : Play
 		BonusHandler.Instance.PickUpBonus(BT.LASER);
 		Fire(Head.transform.position.x);
 		Type("wait 0.1");
-		Assert.All(path, e => Assert.True(e.IsExploding));
+		Assert.True(path[^1].IsExploding);
+		Assert.All(path.SkipLast(1), e => Assert.False(e.IsExploding));
 		Assert.Contains("laserexplose", Log.ToString());
 	}
 

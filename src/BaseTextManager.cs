@@ -224,7 +224,8 @@ public class BaseTextManager : MonoBehaviour {
 		}
 							
 
-		StringReader reader = new StringReader(textAsset.text);
+		// A blank line ends each pair; one is added so the last pair ends even when the file has none.
+		StringReader reader = new StringReader(textAsset.text + "\n\n");
 		string line;
 		string key = null;
 		string value = null;
@@ -271,12 +272,6 @@ public class BaseTextManager : MonoBehaviour {
 				value = null;
 				key = null;
 			}
-		}
-		
-		// The last pair, when no blank line follows it.
-		if ((key != null) && (value != null) && !textTable.Contains(key))
-		{
-			textTable.Add(key, value);
 		}
 		
 		reader.Close();

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4: the game's timers, pool, preferences and achievements, as they run in a scene.</summary>
+/// <summary>The game's timers, pool, preferences and achievements, as they run in a scene.</summary>
 public class CoreTests : Play
 {
 	static readonly DateTime When = new DateTime(0x08D8DEADBEEF0000);
@@ -92,12 +92,12 @@ public class CoreTests : Play
 	{
 		Scenes.StartGame(0);
 		PoolGameObject ball = Pool.Instance.GetInstance("Ball");
-		Collider2D body = ball.GetComponent<Collider2D>();
-		body.enabled = false;
+		Collider2D collider = ball.GetComponent<Collider2D>();
+		collider.enabled = false;
 		ball.Dispose();
 		Assert.False(ball.gameObject.activeSelf);
 		Assert.Same(ball, Pool.Instance.GetInstance("Ball"));
-		Assert.True(ball.gameObject.activeSelf && body.enabled && !ball.Disposed);
+		Assert.True(ball.gameObject.activeSelf && collider.enabled && !ball.Disposed);
 		Assert.NotSame(ball, Pool.Instance.GetInstance("Ball"));
 	}
 

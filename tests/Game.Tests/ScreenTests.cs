@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: the menu, loading and in-game screens, run from the start as the program runs them.</summary>
+/// <summary>The menu, loading and in-game screens, run from the start as the program runs them.</summary>
 public class ScreenTests : Play
 {
 	static bool On(string p_name) => Engine.Find(p_name) != null;
@@ -42,7 +42,7 @@ public class ScreenTests : Play
 		Type("wait 2.5");
 	}
 
-	/// <summary>Job 1: the main menu comes up translated, with its music playing.</summary>
+	/// <summary>The main menu comes up translated, with its music playing.</summary>
 	[Fact]
 	public void MenuComesUpTranslatedWithMusic()
 	{
@@ -57,7 +57,7 @@ public class ScreenTests : Play
 		Assert.DoesNotContain(Engine.Objects, p_go => p_go.activeInHierarchy && p_go.GetComponent<UILabel>() != null && p_go.GetComponent<UILabel>().text.StartsWith("res_"));
 	}
 
-	/// <summary>Job 2: Play goes straight into level 1 on a first launch, else to the mode panel (Escape takes it back).</summary>
+	/// <summary>Play goes straight into level 1 on a first launch, else to the mode panel (Escape takes it back).</summary>
 	[Fact]
 	public void PlayStartsLevelOneOnFirstLaunchElseModePanel()
 	{
@@ -78,7 +78,7 @@ public class ScreenTests : Play
 		Assert.False(On("Panel_01_GameButtons"));
 	}
 
-	/// <summary>Job 3: the settings' music and sfx toggles are saved, and a new launch keeps them.</summary>
+	/// <summary>The settings' music and sfx toggles are saved, and a new launch keeps them.</summary>
 	[Fact]
 	public void SettingsTogglesAreSavedAndKept()
 	{
@@ -101,7 +101,7 @@ public class ScreenTests : Play
 		Assert.Equal(1, PlayerPrefs.GetInt("Music"));
 	}
 
-	/// <summary>Job 4: About, Back and Escape through the panels; the quit panel's No returns and Yes quits.</summary>
+	/// <summary>About, Back and Escape through the panels; the quit panel's No returns and Yes quits.</summary>
 	[Fact]
 	public void PanelsBackAndQuit()
 	{
@@ -125,7 +125,7 @@ public class ScreenTests : Play
 		Assert.True(Engine.QuitRequested);
 	}
 
-	/// <summary>Job 5: the level pages turn by buttons and drags; a locked level shows the lock notice for a second, an unlocked one is selected, Start plays it.</summary>
+	/// <summary>The level pages turn by buttons and drags; a locked level shows the lock notice for a second, an unlocked one is selected, Start plays it.</summary>
 	[Fact]
 	public void LevelPagesPickAndStart()
 	{
@@ -159,7 +159,7 @@ public class ScreenTests : Play
 		Assert.Equal(15, Memory.Instance.CurrentLevelId);
 	}
 
-	/// <summary>Job 6: the loading screen shows a tip, is ready 4.5 s in and moves on only once the touch is released.</summary>
+	/// <summary>The loading screen shows a tip, is ready 4.5 s in and moves on only once the touch is released.</summary>
 	[Fact]
 	public void LoadingShowsTipAndWaitsForRelease()
 	{
@@ -179,7 +179,7 @@ public class ScreenTests : Play
 		Assert.Equal("Game", Scene);
 	}
 
-	/// <summary>Job 7: in game, pause (its music toggle, every click sounding) and resume (button and Escape), restart, and the two ways home.</summary>
+	/// <summary>In game, pause (its music toggle, every click sounding) and resume (button and Escape), restart, and the two ways home.</summary>
 	[Fact]
 	public void PauseResumeRestartAndHome()
 	{
@@ -219,7 +219,7 @@ public class ScreenTests : Play
 		Assert.Equal(1f, Time.timeScale);
 	}
 
-	/// <summary>Job 8: level 1 brings tutorial A after the first pop, a bomb over the cannon and D later, levels 2 and 3 bring B and C; NEXT_TUT closes them.</summary>
+	/// <summary>Level 1 brings tutorial A after the first pop, a bomb over the cannon and D later, levels 2 and 3 bring B and C; NEXT_TUT closes them.</summary>
 	[Fact]
 	public void TutorialPanels()
 	{
@@ -246,7 +246,7 @@ public class ScreenTests : Play
 		}
 	}
 
-	/// <summary>Job 10: the fifth won level asks for a rating, then shows and saves the result (Next level plays on); the tenth launch asks in the menu; once answered it no longer asks.</summary>
+	/// <summary>The fifth won level asks for a rating, then shows and saves the result (Next level plays on); the tenth launch asks in the menu; once answered it no longer asks.</summary>
 	[Fact]
 	public void RateDialogOnFifthWinAndTenthLaunch()
 	{

@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 9: the six slips in first-commit files, one test each.</summary>
+/// <summary>Six slips in the game's own scripts, one test each.</summary>
 public class SlipTests : Play
 {
 	static Level Lvl { get { return LevelLoad.Instance.CurrentLevel; } }

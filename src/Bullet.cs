@@ -155,9 +155,7 @@ public class Bullet : PoolGameObject, ColoredElement {
 							bool position_before_callback = Vector3.Distance(transform.position, element.Node.Value.Spline.CurrentRageSpline.GetPosition(element.SplinePosition + target_delta)) 
 							                                > Vector3.Distance(transform.position, element.Node.Value.Spline.CurrentRageSpline.GetPosition(element.SplinePosition - target_delta));
 							
-							SplineElement current_element = null;
-							
-							current_element = element.Spline.SpawnElement("Ball", element.Node, !position_before_callback);
+							SplineElement current_element = element.Spline.SpawnElement("Ball", element.Node, !position_before_callback);
 							
 							// Colorize the ball
 							current_element.SetColor(color_type);
@@ -238,13 +236,13 @@ public class Bullet : PoolGameObject, ColoredElement {
 
 		// Guards the division when the spline is empty. The step comes from the spline count even
 		// for fixed-ball missiles.
-		float spawn_offset = Spline.Instance.SplineElements.Count == 0 ? (float) 0 : (float) 1f / (float) Spline.Instance.SplineElements.Count;
+		float spawn_offset = Spline.Instance.SplineElements.Count == 0 ? 0f : 1f / Spline.Instance.SplineElements.Count;
 
 		foreach( SplineElement element in Spline.Instance.SplineElements ) {
 			if( element.GetColor() == color ) {
 				// Spawns alternate between the left and right edges, stepping inward from the top
 				// and bottom. With 4 balls and half-height 5: y = 5, -2.5, 0, 2.5.
-				Vector3 position = new Vector3(screen_w * ((nb_spawned % 2 == 0) ? -1f : 1f), 2.0f * screen_h * (spawn_offset * (float) nb_spawned * ((nb_spawned % 2 == 0) ? -1f : 1f)) + ((nb_spawned % 2 == 0) ? screen_h : -screen_h), -2.5f);
+				Vector3 position = new Vector3(screen_w * ((nb_spawned % 2 == 0) ? -1f : 1f), 2.0f * screen_h * (spawn_offset * nb_spawned * ((nb_spawned % 2 == 0) ? -1f : 1f)) + ((nb_spawned % 2 == 0) ? screen_h : -screen_h), -2.5f);
 				PoolGameObject heatseek = Pool.Instance.GetInstance("Heatseek");
 				heatseek.transform.position = position;
 
@@ -256,7 +254,7 @@ public class Bullet : PoolGameObject, ColoredElement {
 
 		foreach( FixedElement element in FixedBase.Instance.FixedElements ) {
 			if( element.GetColor() == color ) {
-				Vector3 position = new Vector3(screen_w * ((nb_spawned % 2 == 0) ? -1f : 1f), 2.0f * screen_h * (spawn_offset * (float) nb_spawned * ((nb_spawned % 2 == 0) ? -1f : 1f)) + ((nb_spawned % 2 == 0) ? screen_h : -screen_h), -2.5f);
+				Vector3 position = new Vector3(screen_w * ((nb_spawned % 2 == 0) ? -1f : 1f), 2.0f * screen_h * (spawn_offset * nb_spawned * ((nb_spawned % 2 == 0) ? -1f : 1f)) + ((nb_spawned % 2 == 0) ? screen_h : -screen_h), -2.5f);
 				PoolGameObject heatseek = Pool.Instance.GetInstance("Heatseek");
 				heatseek.transform.position = position;
 				

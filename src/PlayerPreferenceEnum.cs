@@ -24,7 +24,7 @@ public class PlayerPreferenceEnum<E> : PlayerPreferenceEnumRoot {
       // Every assignment writes, saves and notifies, even when the value is unchanged.
       val_ = value;
       initialized = true;
-      SetInt(crypt, key, (Convert.ToInt32(Convert.ToInt32(val_))));
+      SetInt(crypt, key, Convert.ToInt32(val_));
       Save(crypt);
       if(onchange != null) onchange(val_);
     }

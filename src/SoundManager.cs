@@ -65,7 +65,7 @@ public class SoundManager : MonoBehaviour
 			{
 				// Pitch falls as lives remain: full lives give 0.5, none give 1.5, and 1 of 3
 				// gives 1.5 - 1/3 ≈ 1.17.
-				Instance.PlaySound("sfx_ingame_alarm_loop", Mathf.Lerp(1.5f, 0.5f, (float)(LevelLoad.Instance.CurrentLevel.RemainingLives / (float)LevelLoad.Instance.CurrentLevel.GetMaximumLives())));
+				Instance.PlaySound("sfx_ingame_alarm_loop", Mathf.Lerp(1.5f, 0.5f, LevelLoad.Instance.CurrentLevel.RemainingLives / (float)LevelLoad.Instance.CurrentLevel.GetMaximumLives()));
 			}
 		}
 	}

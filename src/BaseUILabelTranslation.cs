@@ -20,8 +20,7 @@ public class BaseUILabelTranslation : MonoBehaviour
 			
 			if (label != null)
 			{
-				string text = label.text;
-				label.text = BaseTextManager.GetText(text);				
+				label.text = BaseTextManager.GetText(label.text);				
 			}
 			
 			if (upperCase && label != null)

@@ -16,10 +16,7 @@ public class SquareSize : MonoBehaviour {
 	}
 	
 	private float getPercent(){
-			float p;
-			int w = Screen.width; 
-			p = (320*Density) / w;
-			return p;
+			return (320*Density) / Screen.width;
 	}
 	
 	

@@ -107,7 +107,7 @@ public class MainMenuUIEventHandler : UIEventHandler
 				
 		List<LevelPickerStatus> level_pick_buttons = new List<LevelPickerStatus>();
 		// Fifteen buttons are cloned once; chapter_page then reuses them for every chapter.
-		for (int i = 0; i < 15; ++i)
+		for (int i = 0; i < Memory.NB_LEVELS_PER_CHAPTER; ++i)
 		{
 			GameObject go = GameObject.Instantiate(model_level_pick_button) as GameObject;
 			

@@ -29,7 +29,7 @@ public class Tutorial {
 		// Ids other than 0, 1 and 2 schedule nothing.
 		switch( p_id ) {
 		// 0 NORMAL BALL
-		case 0: 
+		case TUTORIAL_EVENT.FIRST_CLICK: 
 			// Three staggered one-off timers. The first hint shows at once, a cannon bonus pickup
 			// spawns after 5 s and the next hint after 8 s.
 			EventTimer.CreateTimer(0f, 0f, true, false, InGameUIEventHandler.Instance.BringTutorialA, true, false);
@@ -38,12 +38,12 @@ public class Tutorial {
 			break;
 		
 		// 1 BOMB BALL
-		case 1:
+		case TUTORIAL_EVENT.TUTO_LEVEL_2:
 			EventTimer.CreateTimer(4f, 0f, true, false, InGameUIEventHandler.Instance.BringTutorialB, true, false);
 			break;
 		
 		// 2 COLOR BALL
-		case 2:
+		case TUTORIAL_EVENT.TUTO_LEVEL_3:
 			EventTimer.CreateTimer(4f, 0f, true, false, InGameUIEventHandler.Instance.BringTutorialC, true, false);
 			break;
 		}

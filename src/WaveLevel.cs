@@ -126,7 +126,7 @@ public class WaveLevel : Level {
 		foreach( SplineElement elem in Spline.Instance.SplineElements ) {
 			// Only ColoredElement instances contribute a color.
 			if( elem is ColoredElement ) {
-				int color = elem.GetColor();
+				int color = ((ColoredElement) elem).GetColor();
 				if( !_remaining_colors.Contains(color) ) {
 					_remaining_colors.Add(color);
 				}
